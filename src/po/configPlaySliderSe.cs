@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class configPlaySliderSe : MonoBehaviour {
+
+    public void onSliderSe() {
+        soundManager.instance.Play("SE_SELECT");
+    }
+
+}
