@@ -1,0 +1,336 @@
+// Stand-in for Unity: not the engine, only the members the game calls (see ENGINE.md, rules 1-2).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId = 1;
+        readonly int instanceId = nextId++;
+        string objectName = "";
+        internal bool destroyed;
+
+        public virtual string name { get { return objectName; } set { objectName = value; } }
+        public int GetInstanceID() { return instanceId; }
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+        public override bool Equals(object other) { return ReferenceEquals(this, other); }
+        public override int GetHashCode() { return instanceId; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float delay)
+        {
+            if (IsNull(obj)) return;
+            Engine.ScheduleDestroy(obj, delay);
+        }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            T clone = (T)Clone(original, null);
+            GameObject go = clone as GameObject ?? (clone as Component)?.gameObject;
+            if (go != null) go.transform.position = position;
+            return clone;
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            T clone = (T)Clone(original, parent);
+            GameObject go = clone as GameObject ?? (clone as Component)?.gameObject;
+            if (go != null) go.transform.position = position;
+            return clone;
+        }
+        public static Object Instantiate(Object original) { return Clone(original, null); }
+
+        static Object Clone(Object original, Transform parent)
+        {
+            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is GameObject go) return ObjectCloner.CloneTree(go, parent);
+            if (original is Component c)
+            {
+                GameObject copy = ObjectCloner.CloneTree(c.gameObject, parent);
+                int index = c.gameObject.components.IndexOf(c);
+                return copy.components[index];
+            }
+            return original;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (GameObject go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                    if (c is T t && !c.destroyed) return t;
+            }
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                    if (c is T t && !c.destroyed) found.Add(t);
+            }
+            return found.ToArray();
+        }
+    }
+
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfValue = true;
+        internal bool keepOnLoad;
+        internal bool isPrefab;
+        internal string sceneName;
+        public string tag = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, null, false) { }
+        public GameObject(string name, params Type[] components) : this(name, null, false)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, Transform parent, bool prefab)
+        {
+            this.name = name;
+            isPrefab = prefab || (parent != null && parent.gameObject.isPrefab);
+            RectTransform t = new RectTransform();
+            t.gameObjectRef = this;
+            components.Add(t);
+            if (parent != null) t.SetParentInternal(parent);
+            else if (!isPrefab) Engine.AddRoot(this);
+        }
+
+        public Transform transform { get { return (Transform)components[0]; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return activeSelfValue; } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (isPrefab || destroyed) return false;
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (!t.gameObject.activeSelfValue) return false;
+                return true;
+            }
+        }
+        public bool isStatic { get; set; }
+        public SceneManagement.Scene scene { get { return new SceneManagement.Scene(transform.root.gameObject.sceneName); } }
+
+        public void SetActive(bool value)
+        {
+            if (activeSelfValue == value) return;
+            List<GameObject> subtree = transform.Subtree().Select(t => t.gameObject).ToList();
+            List<bool> before = subtree.Select(g => g.activeInHierarchy).ToList();
+            activeSelfValue = value;
+            for (int i = 0; i < subtree.Count; i++)
+            {
+                bool now = subtree[i].activeInHierarchy;
+                if (now && !before[i]) Engine.OnBecameActive(subtree[i]);
+                else if (!now && before[i]) Engine.OnBecameInactive(subtree[i]);
+            }
+        }
+
+        public bool CompareTag(string t) { return tag == t; }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.gameObjectRef = this;
+            components.Add(c);
+            Engine.OnComponentAdded(c);
+            return c;
+        }
+
+        // Unity's scenes hold these components; here a lookup of an engine or SDK type creates it
+        // (ENGINE.md rule 2). The project's own classes are placed by the player's scene table.
+        internal static bool CreatedOnLookup(Type type)
+        {
+            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+                && !typeof(Transform).IsAssignableFrom(type)
+                && type.Assembly.GetName().Name != "Assembly-CSharp";
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            if (CreatedOnLookup(type) && !destroyed) return AddComponent(type);
+            return null;
+        }
+        public Component GetComponent(string typeName)
+        {
+            return components.FirstOrDefault(c => c.GetType().Name == typeName && !c.destroyed);
+        }
+        public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return transform.Subtree().Where(t => includeInactive || t.gameObject.activeInHierarchy)
+                .SelectMany(t => t.gameObject.components).Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        }
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (Component c in t.gameObject.components)
+                    if (c is T found && !c.destroyed) return found;
+            return default(T);
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in components.ToList())
+            {
+                if (!(c is MonoBehaviour) || c.destroyed) continue;
+                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, value == null ? 0 : 1)
+                    ?? (value == null ? Engine.FindMethod(c.GetType(), methodName, 1) : null);
+                if (m == null) continue;
+                received = true;
+                object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
+                m.Invoke(c, args);
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public static GameObject Find(string name) { return Engine.Find(name); }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        }
+        public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
+    }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public class Component : Object
+    {
+        internal GameObject gameObjectRef;
+
+        public GameObject gameObject { get { return gameObjectRef; } }
+        public Transform transform { get { return gameObjectRef?.transform; } }
+        public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
+        public override string name
+        {
+            get { return gameObjectRef != null ? gameObjectRef.name : base.name; }
+            set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; }
+        }
+        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
+        public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
+        public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
+        public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabledValue = true;
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (enabledValue == value) return;
+                enabledValue = value;
+                if (this is MonoBehaviour mb && gameObject != null && gameObject.activeInHierarchy && mb.awoken)
+                    Engine.Call(mb, value ? "OnEnable" : "OnDisable");
+            }
+        }
+        public bool isActiveAndEnabled { get { return enabledValue && gameObject != null && gameObject.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken;
+        internal bool started;
+
+        public MonoBehaviour() { }
+
+        public static void print(object message) { Debug.Log(message); }
+
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
+            return Engine.StartCoroutine(this, (System.Collections.IEnumerator)m.Invoke(this, null));
+        }
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
+        public void StopCoroutine(System.Collections.IEnumerator routine) { Engine.StopCoroutine(this, routine); }
+        public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
+        public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
+
+        public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal System.Collections.IEnumerator routine;
+        internal MonoBehaviour owner;
+        internal object waitingFor;
+        internal float resumeTime;
+        internal bool finished;
+        internal int lastFrame;
+        internal string methodName;
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal Func<bool> doneCheck;
+        public virtual bool isDone { get { return doneCheck == null || doneCheck(); } }
+    }
+
+    public class SerializeField : Attribute { }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the player does, in a fresh data folder, with the log caught.</summary>
+static class Game
+{
+    static readonly Dictionary<FieldInfo, object> initialStatics = SnapshotStatics();
+    static StringWriter log = new StringWriter();
+
+    public static string Log { get { return log.ToString(); } }
+    public static string DataPath { get; private set; }
+
+    static Dictionary<FieldInfo, object> SnapshotStatics()
+    {
+        Dictionary<FieldInfo, object> values = new Dictionary<FieldInfo, object>();
+        IEnumerable<Type> types = typeof(DPCommon).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .Concat(new[] { typeof(SingletonMonoBehaviour<SceneNavigator>) });
+        foreach (Type t in types)
+        {
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) values[f] = Copy(f.GetValue(null));
+        }
+        return values;
+    }
+
+    static object Copy(object value)
+    {
+        return value is IList list && value.GetType().IsGenericType ? Activator.CreateInstance(value.GetType(), list) : value;
+    }
+
+    /// <summary>A new install: no saved data, every static of the game and the engine as at process start.</summary>
+    public static Host Start(string dataPath = null, bool online = false, Action beforeBoot = null)
+    {
+        Reset(dataPath);
+        Application.reachabilityOverride = online ? (NetworkReachability?)null : NetworkReachability.NotReachable;
+        beforeBoot?.Invoke();
+        return Host.Start();
+    }
+
+    public static void Reset(string dataPath = null)
+    {
+        Engine.Reset();
+        foreach (KeyValuePair<FieldInfo, object> e in initialStatics) e.Key.SetValue(null, Copy(e.Value));
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "dp-tests", Guid.NewGuid().ToString("N"), "data");
+        Application.persistentDataPath = DataPath;
+        PlayerPrefs.Reload();
+        USnd.AudioManager.StopAll();
+        log = new StringWriter();
+        Debug.Output = log;
+    }
+
+    /// <summary>Quits, then starts again on the same data (the next run of the app).</summary>
+    public static Host Restart(Host host, bool online = false)
+    {
+        host.Quit();
+        return Start(DataPath, online);
+    }
+
+    public static T Static<T>(Type type, string field)
+    {
+        return (T)type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+    }
+
+    public static void SetStatic(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+
+    public static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>Saves a player as the game does, for tests that start from a given player.</summary>
+    public static void SavePlayer(Action<PlayerData> change)
+    {
+        PlayerData player = DataManager.getPlayerData(true);
+        change(player);
+        DataManager.SaveData(player);
+    }
+}
