@@ -48,6 +48,8 @@ namespace Player
                 case "quit": Quit(); return;
                 default: throw new HostException("unknown command: " + w[0]);
             }
+            // The command's own frame, then one second.
+            Engine.Step();
             Wait(1f);
         }
 

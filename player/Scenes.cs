@@ -14,6 +14,8 @@ namespace Player
         {
             { "Prepare", Prepare },
             { "GarvetraLogo", GarvetraLogo },
+            { "Confirm", () => Root<ConfirmController>("Confirm") },
+            { "Kiyaku", Kiyaku },
         };
 
         public static bool Build(string sceneName)
@@ -26,6 +28,12 @@ namespace Player
         /// <summary>Adds the project components that a prefab carries.</summary>
         public static void BuildPrefab(string path, GameObject prefab)
         {
+        }
+
+        /// <summary>Objects that the scene holds hidden until the code shows them.</summary>
+        static void Hidden(Component root, params string[] paths)
+        {
+            foreach (string path in paths) root.transform.Find(path).gameObject.SetActive(false);
         }
 
         /// <summary>A root object holding T; Awake runs after the Inspector fields are set.</summary>
@@ -50,11 +58,16 @@ namespace Player
         static void GarvetraLogo()
         {
             GarvetraLogoController logo = Root<GarvetraLogoController>("GarvetraLogo");
-            logo.transform.Find("UI.GarvetraLogo/bg/garvetra").gameObject.SetActive(false);
+            Hidden(logo, "UI.GarvetraLogo/bg/garvetra");
             // The Inspector wires the filter's tap to GameStart (the code adds it again for a player who agreed).
             EventTrigger.Entry entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
             entry.callback.AddListener(data => logo.GameStart(null));
             new GameObject("NextSceneFilter").GetComponent<EventTrigger>().triggers.Add(entry);
+        }
+
+        static void Kiyaku()
+        {
+            Hidden(Root<KiyakuController>("Kiyaku"), "UI.Country", "UI.TermsYesNo", "UI.PrivacyConfirm", "UI.Terms");
         }
     }
 }

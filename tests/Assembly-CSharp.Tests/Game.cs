@@ -42,10 +42,12 @@ static class Game
     }
 
     /// <summary>A new install: no saved data, every static of the game and the engine as at process start.</summary>
-    public static Host Start(string dataPath = null, bool online = false, Action beforeBoot = null)
+    /// <summary>Starts the game; online, its web requests go to newsServer (default: a closed local port).</summary>
+    public static Host Start(string dataPath = null, bool online = false, Action beforeBoot = null, string newsServer = null)
     {
         Reset(dataPath);
-        Application.reachabilityOverride = online ? (NetworkReachability?)null : NetworkReachability.NotReachable;
+        Application.reachabilityOverride = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", newsServer ?? "http://127.0.0.1:1");
         beforeBoot?.Invoke();
         return Host.Start();
     }
@@ -63,10 +65,10 @@ static class Game
     }
 
     /// <summary>Quits, then starts again on the same data (the next run of the app).</summary>
-    public static Host Restart(Host host, bool online = false)
+    public static Host Restart(Host host, bool online = false, string newsServer = null)
     {
         host.Quit();
-        return Start(DataPath, online);
+        return Start(DataPath, online, null, newsServer);
     }
 
     public static T Static<T>(Type type, string field)

@@ -39,49 +39,33 @@ public class StartTests
         int port = Game.FreePort();
         using (new Server(port, Server.DefaultDataFolder))
         {
-            Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", "http://127.0.0.1:" + port);
-            try
-            {
-                Host host = Game.Start(online: true);
-                Assert.True(PlayerPrefs.HasKey("save.key.PlayerData"));
-                Assert.True(PlayerPrefs.HasKey("save.key.PuzzleData"));
-                Assert.Equal(1, PlayerPrefs.GetInt("key.game.init.flag"));
-                Assert.Contains("[Adjust] trackEvent", Game.Log);
-                Assert.Contains("[SmartBeat] leaveBreadcrumb DPCommon", Game.Log);
-                Assert.NotNull(SingletonMonoBehaviour<SceneNavigator>.Instance);
-                NewsInfo news = DPCommon.GetNewsInfo();
-                Assert.Equal(2, news.list.Count);
-                Assert.Equal(File.ReadAllText(Path.Combine(Server.DefaultDataFolder, "news_JA.json")), PlayerPrefs.GetString("key.news.info"));
+            Host host = Game.Start(online: true, newsServer: "http://127.0.0.1:" + port);
+            Assert.True(PlayerPrefs.HasKey("save.key.PlayerData"));
+            Assert.True(PlayerPrefs.HasKey("save.key.PuzzleData"));
+            Assert.Equal(1, PlayerPrefs.GetInt("key.game.init.flag"));
+            Assert.Contains("[Adjust] trackEvent", Game.Log);
+            Assert.Contains("[SmartBeat] leaveBreadcrumb DPCommon", Game.Log);
+            Assert.NotNull(SingletonMonoBehaviour<SceneNavigator>.Instance);
+            NewsInfo news = DPCommon.GetNewsInfo();
+            Assert.Equal(2, news.list.Count);
+            Assert.Equal(File.ReadAllText(Path.Combine(Server.DefaultDataFolder, "news_JA.json")), PlayerPrefs.GetString("key.news.info"));
 
-                GameObject logo = Host.Resolve("GarvetraLogo/UI.GarvetraLogo/bg/garvetra");
-                Assert.True(logo.activeSelf);
-                Assert.Equal(1, logo.GetComponent<Animator>().GetInteger("state"));
+            GameObject logo = Host.Resolve("GarvetraLogo/UI.GarvetraLogo/bg/garvetra");
+            Assert.True(logo.activeSelf);
+            Assert.Equal(1, logo.GetComponent<Animator>().GetInteger("state"));
 
-                host.Execute("click NextSceneFilter");
-                Assert.Equal("Confirm", Engine.ActiveScene);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", null);
-            }
+            host.Execute("click NextSceneFilter");
+            Assert.Equal("Confirm", Engine.ActiveScene);
         }
     }
 
     [Fact]
     public void WithoutTheNewsServerTheFailedFetchIsHandled()
     {
-        Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", "http://127.0.0.1:" + Game.FreePort());
-        try
-        {
-            Game.Start(online: true);
-            Assert.Contains("Failed To Get News Info.", Game.Log);
-            Assert.Null(DPCommon.GetNewsInfo());
-            Assert.Equal("GarvetraLogo", Engine.ActiveScene);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", null);
-        }
+        Game.Start(online: true);
+        Assert.Contains("Failed To Get News Info.", Game.Log);
+        Assert.Null(DPCommon.GetNewsInfo());
+        Assert.Equal("GarvetraLogo", Engine.ActiveScene);
     }
 
     [Theory]
@@ -109,21 +93,17 @@ public class StartTests
         int port = Game.FreePort();
         using (new Server(port, folder))
         {
-            Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", "http://127.0.0.1:" + port);
-            try
-            {
-                Host host = Game.Start();
-                Game.SavePlayer(p => { p.agreeFlag = true; p.privacyAgreeFlag = true; p.countryRegion = 1; p.SetAgreeDate(DateUtil.GetCurrentDateTime()); });
-                host = Game.Restart(host, online: true);
-                host.Execute("click NextSceneFilter");
-                Assert.Equal("Kiyaku", Engine.ActiveScene);
-                Assert.False(DataManager.getPlayerData(true).agreeFlag);
-                Assert.True(DPCommon.showReagreePopupFlg);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_WEB_BASE_URL", null);
-            }
+            Host host = Game.Start();
+            Game.SavePlayer(p => { p.agreeFlag = true; p.privacyAgreeFlag = true; p.countryRegion = 1; p.SetAgreeDate(DateUtil.GetCurrentDateTime()); });
+            host = Game.Restart(host, online: true, newsServer: "http://127.0.0.1:" + port);
+            host.Execute("click NextSceneFilter");
+            Assert.Equal("Kiyaku", Engine.ActiveScene);
+            Assert.False(DataManager.getPlayerData(true).agreeFlag);
+            // Kiyaku opens with the re-agree popup.
+            string popup = Host.Resolve("Ui.CommnYes(Clone)/waku/maintext").GetComponent<Text>().text;
+            Assert.Contains(MultiTextManager.GetText("cmnkey11"), popup);
+            Assert.Contains(MultiTextManager.GetText("kkkey01"), popup);
+            Assert.False(DPCommon.showReagreePopupFlg);
         }
     }
 

@@ -27,10 +27,12 @@ public class SceneNavigator : SingletonMonoBehaviour<SceneNavigator>
     // シーン遷移(fadeTime秒の半分で暗転して読み込み、残りの半分で明るくする)
     public void Change(string sceneName, float fadeTime = 0.3f)
     {
+        // 暗転中(読み込み前)の遷移要求は受け付けない
         if (this.isFading)
         {
             return;
         }
+        StopAllCoroutines();
         StartCoroutine(this.Fade(sceneName, fadeTime));
     }
 
@@ -48,6 +50,7 @@ public class SceneNavigator : SingletonMonoBehaviour<SceneNavigator>
 
         SceneManager.LoadScene(sceneName);
         yield return null;
+        this.isFading = false;
 
         for (float t = 0f; t < half; t += Time.deltaTime)
         {
@@ -56,6 +59,5 @@ public class SceneNavigator : SingletonMonoBehaviour<SceneNavigator>
         }
         this.fadeImage.color = Color.clear;
         this.fadeImage.gameObject.SetActive(false);
-        this.isFading = false;
     }
 }
