@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -16,6 +17,7 @@ namespace Player
             { "GarvetraLogo", GarvetraLogo },
             { "Confirm", () => Root<ConfirmController>("Confirm") },
             { "Kiyaku", Kiyaku },
+            { "Home", Home },
         };
 
         public static bool Build(string sceneName)
@@ -28,6 +30,13 @@ namespace Player
         /// <summary>Adds the project components that a prefab carries.</summary>
         public static void BuildPrefab(string path, GameObject prefab)
         {
+            if (path == "Common/Prefab/UI.Config")
+            {
+                // The SE slider's Inspector event plays the SE while it moves.
+                GameObject slider = prefab.transform.Find("Mask/se_slider").gameObject;
+                configPlaySliderSe se = slider.AddComponent<configPlaySliderSe>();
+                slider.GetComponent<Slider>().onValueChanged.AddListener(value => se.onSliderSe());
+            }
         }
 
         /// <summary>Objects that the scene holds hidden until the code shows them.</summary>
@@ -68,6 +77,31 @@ namespace Player
         static void Kiyaku()
         {
             Hidden(Root<KiyakuController>("Kiyaku"), "UI.Country", "UI.TermsYesNo", "UI.PrivacyConfirm", "UI.Terms");
+        }
+    
+
+        static void Home()
+        {
+            GameObject root = new GameObject("Root");
+            root.SetActive(false);
+            root.AddComponent<HomeController>();
+            root.AddComponent<configManager>().fromScene = "home";
+            for (int i = 1; i <= 4; i++)
+                root.transform.Find("AsyncLoad/Puzzle.Select.Contents/Button.puzzle" + i + "/preview").gameObject.AddComponent<previewManager>();
+            root.transform.Find("UI.PboxOpen").gameObject.AddComponent<HookHomeAnimation>().root = root;
+            // The clear-rate button sits in the collection area (both are looked up by name).
+            root.transform.Find("UI.Home/collection.area/button.bg.percent");
+            Hidden(root.transform, "UI.PuzzleSelect", "AsyncLoad", "SwitchFilter", "UI.RockOpen", "UI.PboxOpen", "UI.CommonInfo",
+                "UI.Home/button.Puzzleplay/hand_anime", "UI.Home/Boss.Area/boss_standby", "UI.Home/Boss.Area/text.image.Count");
+            for (int i = 1; i <= 4; i++)
+                Hidden(root.transform, "AsyncLoad/Puzzle.Select.Contents/Button.puzzle" + i + "/preview", "AsyncLoad/Puzzle.Select.Contents/Button.puzzle" + i + "/playmark");
+            foreach (string mark in new[] { "01star", "02star", "03star", "04star", "05star", "midboss", "boss" })
+                Hidden(root.transform, "UI.PboxOpen/jumpout/star/" + mark);
+            foreach (string icon in new[] { "01icon_action", "02icon_tate", "03icon_quizdama", "04icon_sports", "05icon_rpg",
+                "06icon_yoko_stg", "07icon_animal", "08icon_itemtakara", "09icon_girl", "10icon_other" })
+                Hidden(root.transform, "UI.PboxOpen/jumpout/themeIcon/" + icon);
+            root.SetActive(true);
+            Root<ReviewPopupController>("ReviewManager");
         }
     }
 }

@@ -6,6 +6,7 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = Screen.height / 200f;
+        public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
         /// <summary>The object tagged MainCamera; the scene's camera is created when none is there.</summary>
         public static Camera main

@@ -91,6 +91,7 @@ namespace UnityEngine
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
+        public void Rotate(Vector3 eulers) { eulerAngles = eulerAngles + eulers; }
 
         public Vector3 TransformPoint(Vector3 local) { return position + Vector3.Scale(lossyScale, local); }
         public Vector3 InverseTransformPoint(Vector3 world)

@@ -29,6 +29,7 @@ namespace UnityEngine.UI
         public string text = "";
         public int fontSize = 14;
         public TextAnchor alignment = TextAnchor.UpperLeft;
+        public bool resizeTextForBestFit;
     }
 
     public class Image : MaskableGraphic

@@ -81,6 +81,48 @@ static class Game
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
     }
 
+    /// <summary>A player who has agreed to the terms, changed as given, with these puzzles cleared, at Home.</summary>
+    public static Host AtHome(Action<PlayerData> change = null, params string[] cleared)
+    {
+        return AtHomeWithNews(change, null, cleared);
+    }
+
+    public static Host AtHomeWithNews(Action<PlayerData> change, string newsServer, params string[] cleared)
+    {
+        Host host = Start();
+        SavePlayer(p =>
+        {
+            p.agreeFlag = true;
+            p.privacyAgreeFlag = true;
+            p.countryRegion = 1;
+            p.SetAgreeDate(DateUtil.GetCurrentDateTime());
+            p.tutorialFlag = false;
+            change?.Invoke(p);
+        });
+        PuzzleClearData clear = new PuzzleClearData();
+        foreach (string id in cleared) clear.StoreClearData(id, "00:01:00");
+        host = Restart(host, newsServer != null, newsServer);
+        host.Execute("click NextSceneFilter");
+        Assert.Equal("Home", Engine.ActiveScene);
+        return host;
+    }
+
+    /// <summary>The news server replacement on a free port, serving this JSON for both languages (default: its own data).</summary>
+    public static NewsServer.Server ServeNews(string json, out string url)
+    {
+        string folder = NewsServer.Server.DefaultDataFolder;
+        if (json != null)
+        {
+            folder = Path.Combine(Path.GetTempPath(), "dp-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "news_JA.json"), json);
+            File.WriteAllText(Path.Combine(folder, "news_EN.json"), json);
+        }
+        int port = FreePort();
+        url = "http://127.0.0.1:" + port;
+        return new NewsServer.Server(port, folder);
+    }
+
     public static int FreePort()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);

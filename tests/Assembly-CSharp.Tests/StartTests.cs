@@ -36,10 +36,9 @@ public class StartTests
     [Fact]
     public void FirstRunInitializesFetchesTheNewsAndShowsTheLogo()
     {
-        int port = Game.FreePort();
-        using (new Server(port, Server.DefaultDataFolder))
+        using (Game.ServeNews(null, out string url))
         {
-            Host host = Game.Start(online: true, newsServer: "http://127.0.0.1:" + port);
+            Host host = Game.Start(online: true, newsServer: url);
             Assert.True(PlayerPrefs.HasKey("save.key.PlayerData"));
             Assert.True(PlayerPrefs.HasKey("save.key.PuzzleData"));
             Assert.Equal(1, PlayerPrefs.GetInt("key.game.init.flag"));
@@ -85,17 +84,11 @@ public class StartTests
     [Fact]
     public void UpdatedTermsClearTheAgreementAndAskAgain()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "dp-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        foreach (string lang in new[] { "JA", "EN" })
-            File.WriteAllText(Path.Combine(folder, "news_" + lang + ".json"),
-                "{\"kiyaku_force_update_flg\": true, \"kiyaku_update_date\": \"2030-01-01 00:00:00\", \"list\": []}");
-        int port = Game.FreePort();
-        using (new Server(port, folder))
+        using (Game.ServeNews("{\"kiyaku_force_update_flg\": true, \"kiyaku_update_date\": \"2030-01-01 00:00:00\", \"list\": []}", out string url))
         {
             Host host = Game.Start();
             Game.SavePlayer(p => { p.agreeFlag = true; p.privacyAgreeFlag = true; p.countryRegion = 1; p.SetAgreeDate(DateUtil.GetCurrentDateTime()); });
-            host = Game.Restart(host, online: true, newsServer: "http://127.0.0.1:" + port);
+            host = Game.Restart(host, online: true, newsServer: url);
             host.Execute("click NextSceneFilter");
             Assert.Equal("Kiyaku", Engine.ActiveScene);
             Assert.False(DataManager.getPlayerData(true).agreeFlag);

@@ -5,6 +5,9 @@ using UnityEngine.UI;
 
 public class tileManager : MonoBehaviour {
 
+	// タイルの状態(undo・セーブの文字列と同じ値: 0=×, 1=○, 3=空白)
+	public enum state { batsu = 0, maru = 1, normal = 3 }
+
 	private DPCommon dpcommon;
 
 	public debugText debugTextObj;

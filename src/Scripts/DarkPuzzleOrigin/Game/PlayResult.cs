@@ -400,7 +400,7 @@ public class playResult : MonoBehaviour
             }
         }
 
-        DataManager.SaveData(playerData, true);
+        DataManager.SaveData(playerData);
     }
 
     void showTutorialPopup()

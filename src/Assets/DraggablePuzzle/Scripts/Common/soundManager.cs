@@ -16,6 +16,9 @@ public class soundManager : MonoBehaviour
         "SE_TAP", "SE_CANCEL", "SE_SELECT", "SE_PLAY", "SE_UNLOCK", "SE_ROULETTE", "SE_PAUSE",
         "SE_SPECIAL_01", "SE_SPECIAL_02", "SE_SPECIAL_05",
         "SE_PAINT", "SE_XMARK", "SE_ERASE", "SE_DRAG", "SE_LINE", "SE_ZOOMIN", "SE_ZOOMOUT",
+        // テーマごとの効果音(EnumExtend.GetPuzzleThemeSE)
+        "SE_THEME_ACTION", "SE_THEME_SHOOTING", "SE_THEME_THOUGHT", "SE_THEME_SPORTS", "SE_THEME_ADVENTURE",
+        "SE_THEME_GRADIUS", "SE_THEME_PARODIUS", "SE_THEME_BOMBER", "SE_THEME_TOKIMEMO", "SE_THEME_DORACURA",
     };
 
     private const string CATEGORY_BGM = "BGM";
