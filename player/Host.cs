@@ -113,7 +113,7 @@ namespace Player
         public void Click(string path)
         {
             GameObject go = ResolveActive(path);
-            PointerEventData data = new PointerEventData { pointerPress = go };
+            PointerEventData data = new PointerEventData();
             foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         }
 

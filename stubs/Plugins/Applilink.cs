@@ -1,6 +1,5 @@
 // Stand-ins for the Applilink ad SDK (ads: not rebuilt). Each writes what it is asked to the log;
-// the SDK's answer (SendMessage to the caller's object with "opened", "closed", ...) comes from the
-// player or a test through UnityApplilinkPlugin.Answer.
+// no ad is ever shown, so the SDK never answers.
 using UnityEngine;
 
 public class UnityApplilinkListener : MonoBehaviour
@@ -12,28 +11,25 @@ public static class UnityApplilinkPlugin
 {
     public enum AdVerticalAlign { TOP, CENTER, Bottom }
 
-    static string answerObject;
-    static string answerFunction;
+    static bool open;
 
     public static void OpenRecommendInterstitial(string location, string gameObjectName, string functionName)
     {
         Debug.Log("[Applilink] OpenRecommendInterstitial " + location);
-        answerObject = gameObjectName;
-        answerFunction = functionName;
+        open = true;
     }
 
     public static void OpenRecommendInterstitial(string location, int posX, int posY, int length, AdVerticalAlign valign, string gameObjectName, string functionName)
     {
         Debug.Log("[Applilink] OpenRecommendInterstitial " + location + " at " + posX + "," + posY + " " + length + " " + valign);
-        answerObject = gameObjectName;
-        answerFunction = functionName;
+        open = true;
     }
 
     public static void CloseRecommendInterstitial()
     {
-        if (answerObject == null) return;
+        if (!open) return;
         Debug.Log("[Applilink] CloseRecommendInterstitial");
-        answerObject = null;
+        open = false;
     }
 
     public static void SetRecommendAdAreaVisible(int visible)
@@ -41,11 +37,6 @@ public static class UnityApplilinkPlugin
         Debug.Log("[Applilink] SetRecommendAdAreaVisible " + visible);
     }
 
-    /// <summary>The SDK's answer to the last open request ("opened", "closed", "ClosedWithError", ...).</summary>
-    public static void Answer(string result)
-    {
-        if (answerObject != null) GameObject.Find(answerObject).SendMessage(answerFunction, result);
-    }
 }
 
 public class IchioshiButton : MonoBehaviour
@@ -60,9 +51,7 @@ public class IchioshiButton : MonoBehaviour
 
 public class IchioshiBanner : MonoBehaviour
 {
-    bool active;
-
-    public void setActiveState(bool state) { active = state; }
+    public void setActiveState(bool state) { Debug.Log("[Applilink] banner " + (state ? "shown" : "hidden")); }
 
     /// <summary>No banner is ever loaded here.</summary>
     public bool isBannerInitialized() { return false; }

@@ -11,10 +11,7 @@ namespace USnd
         static readonly HashSet<string> paused = new HashSet<string>();
         static readonly Dictionary<string, float> volumes = new Dictionary<string, float>();
 
-        /// <summary>Labels that loop until they are stopped; a one-shot ends at once.</summary>
-        public static IEnumerable<string> Playing { get { return playing; } }
-        public static IEnumerable<string> Paused { get { return paused; } }
-
+        /// <summary>A looping label plays until it is stopped; a one-shot ends at once.</summary>
         public static int Play(string labelName, float delay = -1, bool loop = false)
         {
             if (string.IsNullOrEmpty(labelName)) return -1;
@@ -22,8 +19,6 @@ namespace USnd
             if (loop) playing.Add(labelName);
             return labelName.GetHashCode() & 0x7fffffff;
         }
-
-        public static bool IsPlaying(string labelName) { return playing.Contains(labelName); }
 
         public static void Stop(string labelName, float fadeTime = -1)
         {

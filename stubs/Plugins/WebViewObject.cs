@@ -8,8 +8,6 @@ public class WebViewObject : MonoBehaviour
 
     Callback onLoaded;
 
-    public bool IsVisible { get; private set; }
-
     public void Init(Callback cb = null, bool transparent = false, string ua = "",
                      Callback err = null, Callback ld = null, bool enableWKWebView = false)
     {
@@ -26,7 +24,6 @@ public class WebViewObject : MonoBehaviour
 
     public void SetVisibility(bool v)
     {
-        IsVisible = v;
         Debug.Log("[WebView] SetVisibility " + v);
     }
 }

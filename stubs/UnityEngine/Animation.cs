@@ -4,9 +4,7 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal string state;
         public float normalizedTime;
-        public bool IsName(string name) { return state == name; }
     }
 
     public class Animator : Behaviour
@@ -14,8 +12,6 @@ namespace UnityEngine
         readonly System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
         string state = "";
         float playTime;
-
-        public string CurrentState { get { return state; } }
 
         public void Play(string stateName) { Play(stateName, 0, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -27,12 +23,9 @@ namespace UnityEngine
         public void Update(float deltaTime) { }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-        public void SetTrigger(string name) { parameters[name] = true; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { state = state, normalizedTime = Time.time - playTime };
+            return new AnimatorStateInfo { normalizedTime = Time.time - playTime };
         }
     }
 }

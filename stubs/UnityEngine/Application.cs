@@ -1,6 +1,5 @@
 // Stand-in for Unity: not the engine, only the members the game calls (see ENGINE.md, rules 4, 7, 8).
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net.NetworkInformation;
 using System.Reflection;
@@ -11,7 +10,6 @@ namespace UnityEngine
     public enum LogType { Error, Assert, Warning, Log, Exception }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage { English, Japanese, Unknown }
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
     public static class Application
     {
@@ -38,7 +36,6 @@ namespace UnityEngine
         public static string dataPath { get { return AppContext.BaseDirectory; } }
 
         public static int targetFrameRate { get; set; } = 60;
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         /// <summary>The game's build version (Assembly-CSharp's Version, x.y.z).</summary>
         public static string version
@@ -103,7 +100,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message, "", LogType.Log); }
-        public static void LogWarning(object message) { Write("[Warning] ", message, "", LogType.Warning); }
         public static void LogError(object message) { Write("[Error] ", message, "", LogType.Error); }
         public static void LogException(Exception exception)
         {
@@ -113,13 +109,10 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly Stopwatch clock = Stopwatch.StartNew();
         static int frames;
 
         public static float time { get { return frames * Engine.FrameTime; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static int frameCount { get { return frames; } }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance(int frameCount) { frames = frameCount; }
     }

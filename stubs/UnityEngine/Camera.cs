@@ -1,5 +1,7 @@
 // Stand-in for Unity: an orthographic camera over the phone-sized screen (100 pixels a world unit
 // at size 6.67); ScreenToWorldPoint and WorldToScreenPoint agree with each other (ENGINE.md rule 4).
+using System.Linq;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -13,7 +15,7 @@ namespace UnityEngine
         {
             get
             {
-                GameObject go = GameObject.FindWithTag("MainCamera");
+                GameObject go = GameObject.FindGameObjectsWithTag("MainCamera").FirstOrDefault();
                 if (go == null)
                 {
                     go = new GameObject("Main Camera");

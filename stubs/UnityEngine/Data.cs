@@ -119,31 +119,21 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 
     /// <summary>Art is not in the build: a texture is a blank placeholder named after its asset.</summary>
-    public class Texture : Object
-    {
-        public int width { get { return 100; } }
-        public int height { get { return 100; } }
-    }
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { }
-    }
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
 
-    /// <summary>A blank placeholder sprite, one world unit square (100 pixels per unit).</summary>
+    /// <summary>A blank placeholder sprite (one world unit square), named after its asset.</summary>
     public sealed class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect { get { return new Rect(0f, 0f, 100f, 100f); } }
-        public float pixelsPerUnit { get { return 100f; } }
 
         internal static Sprite Placeholder(string name)
         {
-            return new Sprite { name = name, texture = new Texture2D(100, 100) { name = name } };
+            return new Sprite { name = name, texture = new Texture2D { name = name } };
         }
     }
 
@@ -179,7 +169,7 @@ namespace UnityEngine
                 return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = AssetName(path) };
             }
             if (type == typeof(Sprite)) return Sprite.Placeholder(AssetName(path));
-            if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D(100, 100) { name = AssetName(path) };
+            if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D { name = AssetName(path) };
             if (type == typeof(GameObject) || type == typeof(Object))
             {
                 if (!prefabs.TryGetValue(path, out GameObject prefab))

@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invocations = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         static string pendingScene;
         static bool quitDone;
@@ -36,7 +36,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float due;
-            public float repeat;
         }
 
         // ---- objects and scenes ----
@@ -286,13 +285,6 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.finished);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object routine)
-        {
-            foreach (Coroutine c in coroutines)
-                if (c.owner == owner && (c == routine || c.routine == routine || (routine is string s && c.methodName == s)))
-                    c.finished = true;
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines) if (ReferenceEquals(c.owner, owner)) c.finished = true;
@@ -300,19 +292,9 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
-            invocations.Add(new Invocation { owner = owner, method = method, due = Time.time + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invocations.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+            invocations.Add(new Invocation { owner = owner, method = method, due = Time.time + delay });
         }
 
         static void RunInvocations()
@@ -321,7 +303,7 @@ namespace UnityEngine
             {
                 if (inv.owner.destroyed) { invocations.Remove(inv); continue; }
                 if (Time.time + 0.0001f < inv.due) continue;
-                if (inv.repeat > 0f) inv.due += inv.repeat; else invocations.Remove(inv);
+                invocations.Remove(inv);
                 if (FindMethod(inv.owner.GetType(), inv.method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
                 else
@@ -331,19 +313,17 @@ namespace UnityEngine
 
         // ---- Destroy ----
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            destroyQueue.Add(obj);
         }
 
         static void RunDestroyQueue()
         {
-            foreach (KeyValuePair<Object, float> entry in destroyQueue.ToArray())
-            {
-                if (Time.time + 0.0001f < entry.Value) continue;
-                destroyQueue.Remove(entry);
-                if (!entry.Key.destroyed) DestroyNow(entry.Key);
-            }
+            Object[] due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object obj in due)
+                if (!obj.destroyed) DestroyNow(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -373,7 +353,7 @@ namespace UnityEngine
                 if (active && mb.enabled) Call(mb, "OnDisable");
                 Call(mb, "OnDestroy");
                 StopAllCoroutines(mb);
-                CancelInvoke(mb, null);
+                invocations.RemoveAll(i => ReferenceEquals(i.owner, mb));
             }
             c.destroyed = true;
         }

@@ -8,20 +8,14 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
-        public GameObject pointerPress;
-    }
+    public class PointerEventData : BaseEventData { }
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerClick }
 
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -33,14 +27,10 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers = new List<Entry>();
 
-        void Execute(EventTriggerType id, BaseEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             foreach (Entry e in triggers.ToArray())
-                if (e.eventID == id) e.callback.Invoke(eventData);
+                if (e.eventID == EventTriggerType.PointerClick) e.callback.Invoke(eventData);
         }
-
-        public void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-        public void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-        public void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
     }
 }

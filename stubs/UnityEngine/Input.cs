@@ -5,13 +5,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum KeyCode { None, Backspace, Return, Escape, Space, Mouse0 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
 
     public static class Input
@@ -23,7 +19,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<KeyCode> releaseNext = new List<KeyCode>();
         static Vector2 pointer;
-        static TouchPhase phase;
 
         public static Vector3 mousePosition { get { return pointer; } }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -36,7 +31,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index)
         {
             if (index >= touchCount) throw new System.ArgumentException("Index out of bounds.");
-            return new Touch { fingerId = 0, position = pointer, phase = phase };
+            return new Touch { position = pointer };
         }
 
         /// <summary>Queues a key pressed for one frame.</summary>
@@ -51,7 +46,6 @@ namespace UnityEngine
         {
             foreach (KeyCode k in releaseNext) { held.Remove(k); up.Add(k); }
             releaseNext.Clear();
-            if (held.Contains(KeyCode.Mouse0)) phase = TouchPhase.Stationary;
             if (pending.Count == 0) return;
             Event e = pending.Dequeue();
             switch (e.kind)
@@ -60,14 +54,14 @@ namespace UnityEngine
                     down.Add(e.key); held.Add(e.key); releaseNext.Add(e.key);
                     break;
                 case Kind.Down:
-                    pointer = e.position; phase = TouchPhase.Began;
+                    pointer = e.position;
                     down.Add(KeyCode.Mouse0); held.Add(KeyCode.Mouse0);
                     break;
                 case Kind.Move:
-                    pointer = e.position; phase = TouchPhase.Moved;
+                    pointer = e.position;
                     break;
                 case Kind.Up:
-                    pointer = e.position; phase = TouchPhase.Ended;
+                    pointer = e.position;
                     held.Remove(KeyCode.Mouse0); up.Add(KeyCode.Mouse0);
                     break;
             }

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public int GetInstanceID() { return instanceId; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return instanceId; }
@@ -28,13 +27,11 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float delay)
+        /// <summary>Destroys the object at the end of the frame, as Unity does.</summary>
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            Engine.ScheduleDestroy(obj, delay);
+            if (!IsNull(obj)) Engine.ScheduleDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -59,7 +56,6 @@ namespace UnityEngine
             if (go != null) go.transform.position = position;
             return clone;
         }
-        public static Object Instantiate(Object original) { return Clone(original, null); }
 
         static Object Clone(Object original, Transform parent)
         {
@@ -73,31 +69,7 @@ namespace UnityEngine
             }
             return original;
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.AllObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.components)
-                    if (c is T t && !c.destroyed) return t;
-            }
-            return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject go in Engine.AllObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.components)
-                    if (c is T t && !c.destroyed) found.Add(t);
-            }
-            return found.ToArray();
-        }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed class GameObject : Object
     {
@@ -107,14 +79,9 @@ namespace UnityEngine
         internal bool isPrefab;
         internal string sceneName;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null, false) { }
-        public GameObject(string name, params Type[] components) : this(name, null, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, Transform parent, bool prefab)
         {
@@ -140,8 +107,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene { get { return new SceneManagement.Scene(transform.root.gameObject.sceneName); } }
 
         public void SetActive(bool value)
         {
@@ -156,8 +121,6 @@ namespace UnityEngine
                 else if (!now && before[i]) Engine.OnBecameInactive(subtree[i]);
             }
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -186,10 +149,6 @@ namespace UnityEngine
             if (CreatedOnLookup(type) && !destroyed) return AddComponent(type);
             return null;
         }
-        public Component GetComponent(string typeName)
-        {
-            return components.FirstOrDefault(c => c.GetType().Name == typeName && !c.destroyed);
-        }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -197,45 +156,28 @@ namespace UnityEngine
             return transform.Subtree().Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.components).Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.components)
-                    if (c is T found && !c.destroyed) return found;
-            return default(T);
-        }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        /// <summary>Calls the method (any access, no argument) on every behaviour of the object that has it.</summary>
+        public void SendMessage(string methodName)
         {
             bool received = false;
             foreach (Component c in components.ToList())
             {
                 if (!(c is MonoBehaviour) || c.destroyed) continue;
-                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, value == null ? 0 : 1)
-                    ?? (value == null ? Engine.FindMethod(c.GetType(), methodName, 1) : null);
+                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, 0);
                 if (m == null) continue;
                 received = true;
-                object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
-                m.Invoke(c, args);
+                m.Invoke(c, null);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name) { return Engine.Find(name); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
-        public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -249,17 +191,12 @@ namespace UnityEngine
             get { return gameObjectRef != null ? gameObjectRef.name : base.name; }
             set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; }
         }
-        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -286,25 +223,11 @@ namespace UnityEngine
 
         public MonoBehaviour() { }
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
-            return Engine.StartCoroutine(this, (System.Collections.IEnumerator)m.Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
-        public void StopCoroutine(System.Collections.IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
         public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
 
-        public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
+        /// <summary>Calls the method (any access) after the delay.</summary>
+        public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -315,7 +238,6 @@ namespace UnityEngine
         internal float resumeTime;
         internal bool finished;
         internal int lastFrame;
-        internal string methodName;
     }
 
     public class YieldInstruction { }

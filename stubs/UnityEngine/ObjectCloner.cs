@@ -26,16 +26,12 @@ namespace UnityEngine
             GameObject copy = new GameObject(name, parent, false);
             copy.activeSelfValue = original.activeSelfValue;
             copy.tag = original.tag;
-            copy.layer = original.layer;
             map[original] = copy;
             RectTransform from = (RectTransform)original.transform, to = (RectTransform)copy.transform;
             to.localPosition = from.localPosition;
             to.localScale = from.localScale;
             to.localRotation = from.localRotation;
             to.sizeDelta = from.sizeDelta;
-            to.anchorMin = from.anchorMin;
-            to.anchorMax = from.anchorMax;
-            to.pivot = from.pivot;
             map[from] = to;
             foreach (Component c in original.components)
             {

@@ -79,14 +79,11 @@ namespace UnityEngine
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
     /// <summary>A timeline's clock: time rises by one per second after Play.</summary>
     public class PlayableDirector : Behaviour
     {
         float startTime;
         bool playing;
-        public PlayState state { get { return playing ? PlayState.Playing : PlayState.Paused; } }
         public double time
         {
             get { return playing ? Time.time - startTime : 0.0; }

@@ -62,7 +62,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() { return parentRef != null ? parentRef.children.IndexOf(this) : 0; }
         public void SetSiblingIndex(int index)
         {
             if (parentRef == null) return;
@@ -71,11 +70,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentRef) if (t == other) return true;
-            return false;
-        }
 
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
@@ -88,9 +82,7 @@ namespace UnityEngine
             get { return parentRef == null ? localPositionValue : parentRef.TransformPoint(localPositionValue); }
             set { localPositionValue = parentRef == null ? value : parentRef.InverseTransformPoint(value); }
         }
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
         public void Rotate(Vector3 eulers) { eulerAngles = eulerAngles + eulers; }
 
         public Vector3 TransformPoint(Vector3 local) { return position + Vector3.Scale(lossyScale, local); }
@@ -112,15 +104,11 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
 }

@@ -22,9 +22,7 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture { get { return null; } }
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
         public int fontSize = 14;
@@ -32,19 +30,16 @@ namespace UnityEngine.UI
         public bool resizeTextForBestFit;
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
         public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
     }
 
-    public class Shadow : UIBehaviour
+    public class Outline : UIBehaviour
     {
         public Color effectColor = Color.black;
     }
-
-    public class Outline : Shadow { }
 
     public class Selectable : UIBehaviour
     {
@@ -110,7 +105,6 @@ namespace UnityEngine.UI
 
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public Text captionText;
         int current;
 
         public int value
@@ -126,12 +120,10 @@ namespace UnityEngine.UI
             }
         }
         public void ClearOptions() { options.Clear(); current = 0; }
-        public void AddOptions(List<string> items) { foreach (string s in items) options.Add(new OptionData(s)); }
-        public void AddOptions(List<OptionData> items) { options.AddRange(items); }
         /// <summary>Shows the chosen option in the caption (the "Label" child, as the default Dropdown has it).</summary>
         public void RefreshShownValue()
         {
-            Text caption = captionText ?? transform.Find("Label").GetComponent<Text>();
+            Text caption = transform.Find("Label").GetComponent<Text>();
             if (current < options.Count) caption.text = options[current].text;
         }
     }
@@ -143,10 +135,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
-        public Scrollbar verticalScrollbar;
-        public Scrollbar horizontalScrollbar;
         public float verticalNormalizedPosition = 1f;
-        public float horizontalNormalizedPosition;
     }
 }

@@ -71,11 +71,6 @@ static class Game
         return Start(DataPath, online, null, newsServer);
     }
 
-    public static T Static<T>(Type type, string field)
-    {
-        return (T)type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
-    }
-
     public static void SetStatic(Type type, string field, object value)
     {
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
