@@ -43,7 +43,6 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go)
         {
             if (!roots.Contains(go)) roots.Add(go);
-            go.sceneName = ActiveScene;
         }
         internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
 
@@ -82,7 +81,6 @@ namespace UnityEngine
             foreach (GameObject root in roots.ToArray())
                 if (!root.keepOnLoad) DestroyNow(root);
             ActiveScene = sceneName;
-            foreach (GameObject root in roots) root.sceneName = root.keepOnLoad ? "DontDestroyOnLoad" : sceneName;
             Debug.Log("[Scene] " + sceneName);
             if (SceneBuilder == null || !SceneBuilder(sceneName))
                 Debug.Log("[Scene] " + sceneName + " has no entry in the scene table: an empty scene is loaded");
@@ -101,7 +99,22 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy) Wake(mb);
         }
 
-        internal static void OnBecameActive(GameObject go)
+        /// <summary>Runs a change to the hierarchy (SetActive, SetParent), then wakes or disables the objects
+        /// under go whose activeInHierarchy it turned on or off.</summary>
+        internal static void ChangeHierarchy(GameObject go, Action change)
+        {
+            List<GameObject> subtree = go.transform.Subtree().Select(t => t.gameObject).ToList();
+            List<bool> before = subtree.Select(g => g.activeInHierarchy).ToList();
+            change();
+            for (int i = 0; i < subtree.Count; i++)
+            {
+                bool now = subtree[i].activeInHierarchy;
+                if (now && !before[i]) OnBecameActive(subtree[i]);
+                else if (!now && before[i]) OnBecameInactive(subtree[i]);
+            }
+        }
+
+        static void OnBecameActive(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed)
@@ -111,7 +124,7 @@ namespace UnityEngine
                 }
         }
 
-        internal static void OnBecameInactive(GameObject go)
+        static void OnBecameInactive(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed)
@@ -119,17 +132,6 @@ namespace UnityEngine
                     Call(mb, "OnDisable");
                     StopAllCoroutines(mb);
                 }
-        }
-
-        internal static void OnHierarchyMoved(GameObject go, bool wasActive)
-        {
-            bool now = go.activeInHierarchy;
-            if (now == wasActive) return;
-            foreach (Transform t in go.transform.Subtree())
-            {
-                if (!t.gameObject.activeSelf) continue;
-                if (now) OnBecameActive(t.gameObject); else OnBecameInactive(t.gameObject);
-            }
         }
 
         static void Wake(MonoBehaviour mb)
@@ -153,13 +155,13 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message method (Awake, Update, ...) if the behaviour has it; an escaping exception is logged.</summary>
-        internal static object Call(MonoBehaviour mb, string method, params object[] args)
+        internal static object Call(MonoBehaviour mb, string method)
         {
-            MethodInfo m = FindMethod(mb.GetType(), method, args.Length);
+            MethodInfo m = FindMethod(mb.GetType(), method, 0);
             if (m == null) return null;
             try
             {
-                return m.Invoke(mb, args.Length == 0 ? null : args);
+                return m.Invoke(mb, null);
             }
             catch (TargetInvocationException e)
             {

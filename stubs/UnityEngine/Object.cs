@@ -77,7 +77,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool keepOnLoad;
         internal bool isPrefab;
-        internal string sceneName;
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -111,15 +110,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (activeSelfValue == value) return;
-            List<GameObject> subtree = transform.Subtree().Select(t => t.gameObject).ToList();
-            List<bool> before = subtree.Select(g => g.activeInHierarchy).ToList();
-            activeSelfValue = value;
-            for (int i = 0; i < subtree.Count; i++)
-            {
-                bool now = subtree[i].activeInHierarchy;
-                if (now && !before[i]) Engine.OnBecameActive(subtree[i]);
-                else if (!now && before[i]) Engine.OnBecameInactive(subtree[i]);
-            }
+            Engine.ChangeHierarchy(this, () => activeSelfValue = value);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

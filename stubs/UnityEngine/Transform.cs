@@ -23,15 +23,13 @@ namespace UnityEngine
         {
             Vector3 world = position;
             Vector3 worldScale = lossyScale;
-            bool wasActive = gameObject.activeInHierarchy;
-            SetParentInternal(newParent);
+            Engine.ChangeHierarchy(gameObject, () => SetParentInternal(newParent));
             if (worldPositionStays)
             {
                 position = world;
                 Vector3 p = parentRef != null ? parentRef.lossyScale : Vector3.one;
                 localScale = new Vector3(Div(worldScale.x, p.x), Div(worldScale.y, p.y), Div(worldScale.z, p.z));
             }
-            Engine.OnHierarchyMoved(gameObject, wasActive);
         }
 
         internal void SetParentInternal(Transform newParent)
