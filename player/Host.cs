@@ -109,12 +109,24 @@ namespace Player
 
         // ---- input ----
 
-        /// <summary>A UI tap: every pointer-click handler on the object (Button, EventTrigger, the game's own).</summary>
+        /// <summary>A UI tap: the pointer-down entries and every pointer-click handler on the object (Button,
+        /// EventTrigger, the game's own), and the finger going down and up there, as the game's raw input sees it.</summary>
         public void Click(string path)
         {
             GameObject go = ResolveActive(path);
+            PointerDown(go);
             PointerEventData data = new PointerEventData();
             foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            Vector2 p = ScreenPoint(go);
+            Input.SimulatePointerDown(p);
+            Input.SimulatePointerUp(p);
+        }
+
+        static void PointerDown(GameObject go)
+        {
+            foreach (EventTrigger trigger in go.GetComponents<EventTrigger>())
+                foreach (EventTrigger.Entry e in trigger.triggers.ToArray())
+                    if (e.eventID == EventTriggerType.PointerDown) e.callback.Invoke(new PointerEventData());
         }
 
         /// <summary>A finger down and up on the object's screen position.</summary>
@@ -128,7 +140,9 @@ namespace Player
         /// <summary>A finger down on one object, moved to the other, and up.</summary>
         public void Drag(string from, string to)
         {
-            Vector2 a = ScreenPoint(ResolveActive(from)), b = ScreenPoint(ResolveActive(to));
+            GameObject start = ResolveActive(from);
+            Vector2 a = ScreenPoint(start), b = ScreenPoint(ResolveActive(to));
+            PointerDown(start);
             Input.SimulatePointerDown(a);
             const int steps = 10;
             for (int i = 1; i <= steps; i++) Input.SimulatePointerMove(a + (b - a) * ((float)i / steps));
@@ -193,7 +207,7 @@ namespace Player
             sb.Append(' ', depth * 2).Append(t.name);
             foreach (Component c in t.gameObject.GetComponents<Component>())
             {
-                if (c is Text text && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+                if (c is Text text && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
                 else if (c is Slider s) sb.Append(" [slider ").Append(s.value).Append(']');
                 else if (c is Toggle tg) sb.Append(" [toggle ").Append(tg.isOn ? "on" : "off").Append(']');
                 else if (c is Dropdown dd) sb.Append(" [dropdown ").Append(dd.value).Append(']');

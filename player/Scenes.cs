@@ -18,6 +18,7 @@ namespace Player
             { "Confirm", () => Root<ConfirmController>("Confirm") },
             { "Kiyaku", Kiyaku },
             { "Home", Home },
+            { "PlayGame", PlayGame },
         };
 
         public static bool Build(string sceneName)
@@ -60,7 +61,7 @@ namespace Player
         {
             Root<DataDescriptor>("DataDescriptor");
             Root<HttpCommon>("HttpCommon");
-            Root<soundManager>("soundManager");
+            Root<soundManager>("soundManager", sound => sound.gameObject.AddComponent<AchievementManager>());
             Root<PrepareController>("Prepare");
         }
 
@@ -102,6 +103,204 @@ namespace Player
                 Hidden(root.transform, "UI.PboxOpen/jumpout/themeIcon/" + icon);
             root.SetActive(true);
             Root<ReviewPopupController>("ReviewManager");
+        }
+    
+        // ---- PlayGame: the board, its clues and tools, the header, the footer ----
+
+        /// <summary>Tiles and clue tiles are 0.45 world units; the board's centre sits right of and below the clues.</summary>
+        const float TileSize = 0.45f;
+        static readonly Vector3 BoardCentre = new Vector3(2.775f, -0.5f, 0f);
+
+        /// <summary>A prefab asset the scene's Inspector points at (a blank prefab object, scaled, with the components given).</summary>
+        static GameObject Prefab(string name, float scale, string tag = "Untagged", bool collider = false)
+        {
+            GameObject prefab = Resources.Load<GameObject>("PlayGame/Prefab/" + name);
+            prefab.transform.localScale = new Vector3(scale, scale, 1f);
+            prefab.tag = tag;
+            if (collider) prefab.GetComponent<BoxCollider2D>();
+            return prefab;
+        }
+
+        static GameObject At(Transform parent, string path, float x, float y)
+        {
+            Transform t = parent.Find(path);
+            t.localPosition = new Vector3(x, y, 0f);
+            return t.gameObject;
+        }
+
+        static void OnClick(GameObject go, UnityEngine.Events.UnityAction action)
+        {
+            go.GetComponent<Button>().onClick.AddListener(action);
+        }
+
+        static void OnPointerDown(GameObject go, params UnityEngine.Events.UnityAction[] actions)
+        {
+            EventTrigger.Entry entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+            foreach (UnityEngine.Events.UnityAction action in actions) entry.callback.AddListener(data => action());
+            go.GetComponent<EventTrigger>().triggers.Add(entry);
+        }
+
+        static void PlayGame()
+        {
+            Camera camera = Camera.main;
+            Transform ui = new GameObject("UI").transform;
+            Transform header = At(ui, "UI.PuzzleHeader", 0f, 9f).transform;
+            Transform footer = At(ui, "UI.PuzzleFooter", 0f, -8f).transform;
+            for (int i = 0; i < 3; i++) At(footer, new[] { "tool", "tool_option", "undo_redo" }[i], -4f + 4f * i, 0f);
+            At(footer, "tool_option/arrows", -4f, -2f);
+            GameObject maruBtn = footer.Find("tool/Button_maru").gameObject;
+            gameBtn tools = maruBtn.AddComponent<gameBtn>();
+            header.Find("UI.Count").gameObject.AddComponent<PuzzleClock>();
+            header.Find("button.hint").gameObject.AddComponent<HintClock>();
+            new GameObject("preview").AddComponent<previewManager>();
+
+            // The board: its pivot, the tiles' mat and the markers of each row and column; the clue mats.
+            GameObject playArea = new GameObject("PlayArea");
+            playArea.transform.position = BoardCentre;
+            GameObject pivot = playArea.transform.Find("playMat_pivot").gameObject;
+            GameObject playMat = pivot.transform.Find("playMat").gameObject;
+            float first = -TileSize * 15 / 2 + TileSize / 2;
+            for (int n = 0; n < 15; n++)
+            {
+                playMat.transform.Find("qtile_yoko_posMarker" + n).localPosition = new Vector3(first, -first + TileSize / 2 - TileSize * n, 0f);
+                playMat.transform.Find("qtile_tate_posMarker" + n).localPosition = new Vector3(first + TileSize * n, -first + TileSize / 2, 0f);
+            }
+            GameObject rowPivot = new GameObject("rowMat_pivot"), colPivot = new GameObject("colMat_pivot");
+            GameObject rowKeyMat = rowPivot.transform.Find("rowKeyMat").gameObject, colKeyMat = colPivot.transform.Find("colKeyMat").gameObject;
+            float half = TileSize * 15 / 2, top = BoardCentre.y + half + TileSize / 2;
+            Transform masks = new GameObject("masks").transform;
+            GameObject maskTop = At(masks, "maskTop", BoardCentre.x, top + 0.5f), maskBot = At(masks, "maskBot", BoardCentre.x, top - 2 * half - 0.5f);
+            GameObject maskLeft = At(masks, "maskLeft", BoardCentre.x - half - 0.5f, BoardCentre.y), maskRight = At(masks, "maskRight", BoardCentre.x + half + 0.5f, BoardCentre.y);
+            GameObject pointer = new GameObject("playerPointTile");
+            GameObject scalingPoint = new GameObject("rayCastScalingPoint");
+            scalingPoint.transform.position = BoardCentre + new Vector3(0f, TileSize / 2, 0f);
+            GameObject countANumber = new GameObject("countANumber");
+            // The absorber blocks the board's touches while a popup or menu is open.
+            GameObject absorber = new GameObject("absorber");
+            absorber.transform.localScale = new Vector3(30f, 30f, 1f);
+            absorber.GetComponent<BoxCollider2D>();
+            absorber.SetActive(false);
+
+            GameObject script = new GameObject("Script");
+            script.SetActive(false);
+            playGame play = script.AddComponent<playGame>();
+            play.gameStatus = GAMESTATUS.LOADING;
+            play.debugBtn = ui.Find("button.debug").GetComponent<Button>();
+            script.AddComponent<puzzleLoad>();
+            tileManager tiles = script.AddComponent<tileManager>();
+            tiles.tilePrefab = Prefab("tile", TileSize, "tile", true);
+            tiles.qTilePrefab = Prefab("qTile", TileSize);
+            tiles.countGuidePrefab = Prefab("countGuide", TileSize);
+            tiles.hitLinePrefab = Prefab("hitLine", TileSize);
+            tiles.yosePrefab = Prefab("yose", TileSize);
+            tiles.playMat = playMat;
+            tiles.rowKeyMat = rowKeyMat;
+            tiles.colKeyMat = colKeyMat;
+            tiles.gameBtnObj = maruBtn;
+            tiles.countANumber = countANumber;
+            tiles.absoberObj = absorber;
+            tiles.tileBg2Sprite = Resources.Load<Sprite>("puzzle/Texture/tile_bg2");
+            tiles.tileBatsu2Sprite = Resources.Load<Sprite>("puzzle/Texture/tile_batsu2");
+            tiles.answerQTileBgSprite = Resources.Load<Sprite>("puzzle/Texture/qtile_answer");
+            tiles.debugTextObj = ui.Find("debugText").gameObject.AddComponent<debugText>();
+            usedNumberKeyManager used = script.AddComponent<usedNumberKeyManager>();
+            used.playMat = playMat;
+            used.rowKeyMat = rowKeyMat;
+            used.colKeyMat = colKeyMat;
+            script.AddComponent<multiTouch>().gameBtnObj = maruBtn;
+            script.AddComponent<touch>();
+            script.AddComponent<testFunc>();
+            playerPointTile point = script.AddComponent<playerPointTile>();
+            point.playerPointTileObj = pointer;
+            point.playMat = playMat;
+            point.gameBtnObj = maruBtn;
+            point.scriptObg = script;
+            playMatManager mat = script.AddComponent<playMatManager>();
+            mat.playMatObj = playMat;
+            mat.playMat_pivot = pivot;
+            mat.rowMat_pivot = rowPivot;
+            mat.colMat_pivot = colPivot;
+            mat.maskTop = maskTop;
+            mat.maskBot = maskBot;
+            mat.maskLeft = maskLeft;
+            mat.maskRight = maskRight;
+            kakudaiBtn zoom = script.AddComponent<kakudaiBtn>();
+            zoom.playMat_pivot = pivot;
+            zoom.playMat = playMat;
+            zoom.rowKeyMat = rowKeyMat;
+            zoom.colKeyMat = colKeyMat;
+            zoom.rowMat_pivot = rowPivot;
+            zoom.colMat_pivot = colPivot;
+            zoom.playerPointTileObj = pointer;
+            zoom.rayCastScalingPointObj = scalingPoint;
+            zoom.zoomInOutObj = footer.Find("Button_kakudai").GetComponent<Image>();
+            cameraManager cameras = script.AddComponent<cameraManager>();
+            cameras.cameraObj = camera.gameObject;
+            cameras.localizeText = ui.Find("text.localize").GetComponent<Text>();
+            script.AddComponent<configManager>().fromScene = "playGame";
+            script.AddComponent<tutorialManager>();
+            hintManager hints = script.AddComponent<hintManager>();
+            hints.scriptObg = script;
+            hints.playMat = playMat;
+            hints.absoberObj = absorber;
+            script.AddComponent<backKeyManager>();
+            pauseManager pause = script.AddComponent<pauseManager>();
+            pause.pauseObj = ui.Find("UI.Pause").gameObject;
+            pause.absoberObj = absorber;
+            pause.pauseBtnObj = header.Find("button.pause").gameObject;
+            // The result: the answer's colour picture over the board, and the result window in place of the header and footer.
+            playResult result = script.AddComponent<playResult>();
+            Transform window = ui.Find("UI.Result"), ans = window.Find("result/ans");
+            GameObject colour = new GameObject("ColorAnswer");
+            colour.transform.position = BoardCentre;
+            result.offObj1 = footer.gameObject;
+            result.offObj2 = header.gameObject;
+            result.onObj1 = window.gameObject;
+            result.onObj2 = colour;
+            result.colorAnsObj = ans.Find("ans/color").GetComponent<Image>();
+            result.colorAns2Obj = colour.GetComponent<SpriteRenderer>();
+            result.debugBtn = play.debugBtn;
+            script.AddComponent<ShareManager>();
+            tools.scriptObg = script;
+            foreach (string name in new[] { "maru", "batsu", "eraser" })
+            {
+                // The pressed sprites are the ones getMode reads the selected tool from.
+                string pressed = name == "maru" ? "pencil_press" : name + "_press";
+                typeof(gameBtn).GetField("img_" + name).SetValue(tools, Resources.Load<Sprite>("puzzle/Texture/" + name));
+                typeof(gameBtn).GetField("img_" + name + "2").SetValue(tools, Resources.Load<Sprite>("puzzle/Texture/" + pressed));
+            }
+
+            // The Inspector's events.
+            OnClick(footer.Find("undo_redo/Button_undo").gameObject, tiles.doUndo);
+            OnClick(footer.Find("undo_redo/Button_redo").gameObject, tiles.doRedo);
+            OnClick(maruBtn, tools.maruPush);
+            OnClick(footer.Find("tool/Button_batsu").gameObject, tools.batsuPush);
+            OnClick(footer.Find("tool/Button_eraser").gameObject, tools.eraserPush);
+            OnClick(footer.Find("tool_option/Button_maru").gameObject, tools.maruPush_Tool2);
+            OnClick(footer.Find("tool_option/Button_batsu").gameObject, tools.batsuPush_Tool2);
+            OnClick(footer.Find("tool_option/Button_eraser").gameObject, tools.eraserPush_Tool2);
+            OnClick(footer.Find("tool_option/maru_straight").gameObject, tools.pushLockBtnMaru);
+            OnClick(footer.Find("tool_option/batsu_straight").gameObject, tools.pushLockBtnBatsu);
+            OnClick(footer.Find("tool_option/eraser_straight").gameObject, tools.pushLockBtnEraser);
+            foreach (string path in new[] { "tool/Button_maru", "tool/Button_batsu", "tool/Button_eraser" })
+                OnClick(footer.Find(path).gameObject, tools.toolSelectSe);
+            OnPointerDown(footer.Find("tool_option/arrows/Button_up").gameObject, point.startKeyPressUp, point.startKeyKeepUp);
+            OnPointerDown(footer.Find("tool_option/arrows/Button_down").gameObject, point.startKeyPressDown, point.startKeyKeepDown);
+            OnPointerDown(footer.Find("tool_option/arrows/Button_left").gameObject, point.startKeyPressLeft, point.startKeyKeepLeft);
+            OnPointerDown(footer.Find("tool_option/arrows/Button_right").gameObject, point.startKeyPressRight, point.startKeyKeepRight);
+            OnClick(ans.Find("timeset/button_sns").gameObject, result.pushSnsBtn);
+            OnClick(ans.Find("button_home").gameObject, result.goTitle);
+            OnClick(footer.Find("Button_kakudai").gameObject, zoom.setScalePoint);
+            OnClick(footer.Find("camera/Button_zoomin").gameObject, cameras.kakudaiCamera);
+            OnClick(footer.Find("camera/Button_zoomout").gameObject, cameras.syukusyouCamera);
+
+            // Hidden until the code shows them.
+            Hidden(footer, "tool_option");
+            Hidden(ui, "UI.Pause", "UI.Result", "UI.Result/result/ans/Ip.ScrollView");
+            colour.SetActive(false);
+            foreach (string name in new[] { "maru_straight", "batsu_straight", "eraser_straight" })
+                Hidden(footer, "tool_option/" + name + "/on");
+            script.SetActive(true);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerClick }
+    public enum EventTriggerType { PointerClick, PointerDown }
 
     public class EventTrigger : MonoBehaviour, IPointerClickHandler
     {
