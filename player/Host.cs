@@ -61,7 +61,8 @@ namespace Player
 
         // ---- finding what the user points at ----
 
-        /// <summary>A Transform path from a root object, or a name anywhere in the scene (active objects first).</summary>
+        /// <summary>A Transform path from a root object, or a name anywhere in the scene (active objects first).
+        /// A child's name may end in [N]: the N-th child of that name (from 1), as in a list of cloned items.</summary>
         public static GameObject Resolve(string path)
         {
             string[] parts = path.Split('/');
@@ -70,7 +71,14 @@ namespace Player
                 if (root.name != parts[0]) continue;
                 Transform t = root.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
-                    t = Children(t).Where(c => c.name == parts[i]).OrderBy(c => c.gameObject.activeSelf ? 0 : 1).FirstOrDefault();
+                {
+                    int open = parts[i].EndsWith("]") ? parts[i].LastIndexOf('[') : -1;
+                    if (open > 0)
+                        t = Children(t).Where(c => c.name == parts[i].Substring(0, open))
+                            .ElementAtOrDefault(int.Parse(parts[i].Substring(open + 1, parts[i].Length - open - 2)) - 1);
+                    else
+                        t = Children(t).Where(c => c.name == parts[i]).OrderBy(c => c.gameObject.activeSelf ? 0 : 1).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             if (parts.Length == 1)
@@ -109,11 +117,13 @@ namespace Player
 
         // ---- input ----
 
-        /// <summary>A UI tap: every pointer-click handler on the object (Button, EventTrigger, the game's own).</summary>
+        /// <summary>A UI tap: the object's pointer-down and -up handlers, then every pointer-click handler (Button, EventTrigger, the game's own).</summary>
         public void Click(string path)
         {
             GameObject go = ResolveActive(path);
             PointerEventData data = new PointerEventData();
+            foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
             foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         }
 

@@ -18,6 +18,11 @@ namespace Player
             { "Confirm", () => Root<ConfirmController>("Confirm") },
             { "Kiyaku", Kiyaku },
             { "Home", Home },
+            { "News", () => Hidden(Root<NewsController>("News"), "UI.CommonInfo") },
+            { "Help", Help },
+            { "Howtoplay", () => Root<HowtoplayController>("Howtoplay") },
+            { "License", () => Root<LicenseController>("License") },
+            { "Other", Other },
         };
 
         public static bool Build(string sceneName)
@@ -37,6 +42,7 @@ namespace Player
                 configPlaySliderSe se = slider.AddComponent<configPlaySliderSe>();
                 slider.GetComponent<Slider>().onValueChanged.AddListener(value => se.onSliderSe());
             }
+            if (path == "Common/Prefab/info") prefab.transform.Find("waku").gameObject.AddComponent<NewsButtonEvent>();
         }
 
         /// <summary>Objects that the scene holds hidden until the code shows them.</summary>
@@ -102,6 +108,21 @@ namespace Player
                 Hidden(root.transform, "UI.PboxOpen/jumpout/themeIcon/" + icon);
             root.SetActive(true);
             Root<ReviewPopupController>("ReviewManager");
+        }
+
+        static void Help()
+        {
+            Root<HelpController>("Help");
+            Root<ReviewPopupController>("ReviewManager");
+        }
+
+        static void Other()
+        {
+            OtherController other = Root<OtherController>("Other");
+            Hidden(other, "UI.Terms", "UI.Privacy");
+            // The close buttons' Inspector events.
+            other.transform.Find("UI.Terms/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.CloseWebView);
+            other.transform.Find("UI.Privacy/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.PrivacyCloseWebView);
         }
     }
 }

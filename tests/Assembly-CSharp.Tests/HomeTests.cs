@@ -189,13 +189,22 @@ public class HomeTests
         using (Game.ServeNews(null, out string url))
         {
             Host host = Game.AtHomeWithNews(p => p.slot2.slotLockFlag = false, url, "twi_05_01");
-            Assert.Equal("2", TextAt("button.info/image.Newmark/Text"));
+            Assert.Equal("4", TextAt("button.info/image.Newmark/Text"));
+            host.Execute("wait 2");
+            // The important ones, newest first: 3 (shown again at each start) and 1.
+            foreach (string id in new[] { "3", "1" })
+            {
+                Assert.True(Host.Resolve("Root/UI.CommonInfo").activeSelf);
+                Assert.Equal(DPCommon.GetNewsInfo().list.Single(n => n.id == id).title, TextAt("Root/UI.CommonInfo/waku/tittle"));
+                host.Execute("click Root/UI.CommonInfo/waku/batsu");
+            }
+            Assert.False(Host.Resolve("Root/UI.CommonInfo").activeSelf);
+            Assert.Equal(new[] { "3", "1" }, DataManager.getPlayerData(true).checkedNewsList);
+            host = Game.Restart(host, true, url);
+            host.Execute("click NextSceneFilter");
             host.Execute("wait 2");
             Assert.True(Host.Resolve("Root/UI.CommonInfo").activeSelf);
-            Assert.Equal(DPCommon.GetNewsInfo().list.Single(n => n.id == "1").title, TextAt("Root/UI.CommonInfo/waku/tittle"));
-            host.Execute("click Root/UI.CommonInfo/waku/batsu");
-            Assert.False(Host.Resolve("Root/UI.CommonInfo").activeSelf);
-            Assert.Equal(new[] { "1" }, DataManager.getPlayerData(true).checkedNewsList);
+            Assert.Equal(DPCommon.GetNewsInfo().list.Single(n => n.id == "3").title, TextAt("Root/UI.CommonInfo/waku/tittle"));
         }
     }
 

@@ -46,7 +46,7 @@ public class StartTests
             Assert.Contains("[SmartBeat] leaveBreadcrumb DPCommon", Game.Log);
             Assert.NotNull(SingletonMonoBehaviour<SceneNavigator>.Instance);
             NewsInfo news = DPCommon.GetNewsInfo();
-            Assert.Equal(2, news.list.Count);
+            Assert.Equal(4, news.list.Count);
             Assert.Equal(File.ReadAllText(Path.Combine(Server.DefaultDataFolder, "news_JA.json")), PlayerPrefs.GetString("key.news.info"));
 
             GameObject logo = Host.Resolve("GarvetraLogo/UI.GarvetraLogo/bg/garvetra");
