@@ -19,6 +19,11 @@ namespace Player
             { "Kiyaku", Kiyaku },
             { "Home", Home },
             { "PlayGame", PlayGame },
+            { "News", () => Hidden(Root<NewsController>("News"), "UI.CommonInfo") },
+            { "Help", Help },
+            { "Howtoplay", () => Root<HowtoplayController>("Howtoplay") },
+            { "License", () => Root<LicenseController>("License") },
+            { "Other", Other },
         };
 
         public static bool Build(string sceneName)
@@ -38,6 +43,7 @@ namespace Player
                 configPlaySliderSe se = slider.AddComponent<configPlaySliderSe>();
                 slider.GetComponent<Slider>().onValueChanged.AddListener(value => se.onSliderSe());
             }
+            if (path == "Common/Prefab/info") prefab.transform.Find("waku").gameObject.AddComponent<NewsButtonEvent>();
         }
 
         /// <summary>Objects that the scene holds hidden until the code shows them.</summary>
@@ -104,7 +110,7 @@ namespace Player
             root.SetActive(true);
             Root<ReviewPopupController>("ReviewManager");
         }
-    
+
         // ---- PlayGame: the board, its clues and tools, the header, the footer ----
 
         /// <summary>Tiles and clue tiles are 0.45 world units; the board's centre sits right of and below the clues.</summary>
@@ -301,6 +307,21 @@ namespace Player
             foreach (string name in new[] { "maru_straight", "batsu_straight", "eraser_straight" })
                 Hidden(footer, "tool_option/" + name + "/on");
             script.SetActive(true);
+        }
+
+        static void Help()
+        {
+            Root<HelpController>("Help");
+            Root<ReviewPopupController>("ReviewManager");
+        }
+
+        static void Other()
+        {
+            OtherController other = Root<OtherController>("Other");
+            Hidden(other, "UI.Terms", "UI.Privacy");
+            // The close buttons' Inspector events.
+            other.transform.Find("UI.Terms/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.CloseWebView);
+            other.transform.Find("UI.Privacy/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.PrivacyCloseWebView);
         }
     }
 }

@@ -12,10 +12,12 @@ namespace UnityEngine.EventSystems
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public enum EventTriggerType { PointerClick, PointerDown }
 
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -27,10 +29,13 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers = new List<Entry>();
 
-        public void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData) { Run(EventTriggerType.PointerClick, eventData); }
+        public void OnPointerDown(PointerEventData eventData) { Run(EventTriggerType.PointerDown, eventData); }
+
+        void Run(EventTriggerType id, PointerEventData eventData)
         {
             foreach (Entry e in triggers.ToArray())
-                if (e.eventID == EventTriggerType.PointerClick) e.callback.Invoke(eventData);
+                if (e.eventID == id) e.callback.Invoke(eventData);
         }
     }
 }
