@@ -114,7 +114,12 @@ namespace Player
         {
             GameObject go = ResolveActive(path);
             PointerEventData data = new PointerEventData();
-            foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>())
+            {
+                // The event system logs what a handler throws and goes on, as Unity's does.
+                try { h.OnPointerClick(data); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         /// <summary>A finger down and up on the object's screen position.</summary>

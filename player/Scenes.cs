@@ -3,6 +3,7 @@
 // stand-in's lookups (ENGINE.md rule 2).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -18,6 +19,7 @@ namespace Player
             { "Confirm", () => Root<ConfirmController>("Confirm") },
             { "Kiyaku", Kiyaku },
             { "Home", Home },
+            { "Collection", Collection },
         };
 
         public static bool Build(string sceneName)
@@ -36,6 +38,12 @@ namespace Player
                 GameObject slider = prefab.transform.Find("Mask/se_slider").gameObject;
                 configPlaySliderSe se = slider.AddComponent<configPlaySliderSe>();
                 slider.GetComponent<Slider>().onValueChanged.AddListener(value => se.onSliderSe());
+            }
+            if (path == "Collection/Prefab/button.normal")
+            {
+                // A puzzle's frame in the collection grid: its taps open the detail; the marks wait hidden.
+                prefab.AddComponent<CollectionContentButtonEvent>();
+                Hidden(prefab.transform, "pause", "push");
             }
         }
 
@@ -60,7 +68,8 @@ namespace Player
         {
             Root<DataDescriptor>("DataDescriptor");
             Root<HttpCommon>("HttpCommon");
-            Root<soundManager>("soundManager");
+            // The achievements live on the sound object, so they are there in every later scene.
+            Root<soundManager>("soundManager").gameObject.AddComponent<AchievementManager>();
             Root<PrepareController>("Prepare");
         }
 
@@ -102,6 +111,25 @@ namespace Player
                 Hidden(root.transform, "UI.PboxOpen/jumpout/themeIcon/" + icon);
             root.SetActive(true);
             Root<ReviewPopupController>("ReviewManager");
+        }
+
+        static void Collection()
+        {
+            Root<CollectionController>("Collection", collection =>
+            {
+                collection.gameObject.AddComponent<ShareManager>();
+                // The clear count sits in the collection window (looked up by name, and by path for its colour).
+                collection.transform.Find("Collection.Window/fraction");
+                // The recycling scroll view's content, in a viewport as wide as the screen.
+                RectTransform viewport = (RectTransform)collection.transform.Find("Collection.Window/Mask/Collection.Scroll/Viewport");
+                viewport.sizeDelta = new Vector2(Screen.width, viewport.sizeDelta.y);
+                RecyclableItemsScrollContent content = viewport.Find("Content").gameObject.AddComponent<RecyclableItemsScrollContent>();
+                typeof(CollectionController).GetField("scrollContent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(collection, content);
+                Hidden(collection, "UI.CollectionPopUp", "PopupContent");
+                // The genre tabs; the frame of the chosen one shows.
+                foreach (string genre in new[] { "action", "shooting", "thought", "sports", "adventure", "gradius", "parodius", "bomber", "tokimemo", "dracura" })
+                    Hidden(collection, "Genres/button." + genre + "/waku_push");
+            });
         }
     }
 }

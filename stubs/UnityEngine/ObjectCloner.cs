@@ -32,6 +32,8 @@ namespace UnityEngine
             to.localScale = from.localScale;
             to.localRotation = from.localRotation;
             to.sizeDelta = from.sizeDelta;
+            to.anchorMin = from.anchorMin;
+            to.anchorMax = from.anchorMax;
             map[from] = to;
             foreach (Component c in original.components)
             {

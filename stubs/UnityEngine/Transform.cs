@@ -102,11 +102,31 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+
+        // The lower-left and upper-right corners from the anchors (the pivot is the centre).
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - sizeDelta * 0.5f; }
+            set { SetCorners(value, offsetMax); }
+        }
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + sizeDelta * 0.5f; }
+            set { SetCorners(offsetMin, value); }
+        }
+        void SetCorners(Vector2 min, Vector2 max)
+        {
+            sizeDelta = max - min;
+            anchoredPosition = (min + max) * 0.5f;
         }
     }
 }

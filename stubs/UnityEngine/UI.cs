@@ -136,5 +136,7 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public float verticalNormalizedPosition = 1f;
+        /// <summary>Stops the content's inertia: the stand-in's content never moves by itself.</summary>
+        public void StopMovement() { }
     }
 }

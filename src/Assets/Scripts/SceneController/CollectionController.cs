@@ -881,7 +881,7 @@ public class CollectionController : MonoBehaviour, IRecyclableItemsScrollContent
 				var collectionContentButtonEvent = waku2.GetComponent<CollectionContentButtonEvent>();
 				collectionContentButtonEvent.controller = null;
 				collectionContentButtonEvent.target = null;
-				collectionContentButtonEvent.selectedPuzzleId = data.puzzleId;
+				collectionContentButtonEvent.selectedPuzzleId = data2.puzzleId;
 				waku2.transform.Find("icon").gameObject.SetActive(false);
 				waku2.transform.Find("newmark").gameObject.SetActive(false);
 			}

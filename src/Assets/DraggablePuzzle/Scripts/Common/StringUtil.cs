@@ -43,6 +43,13 @@ public static class StringUtil
         return sb.ToString();
     }
 
+    // (中)ボスのピースに共通する、パズルIDの最後の"_"区切りを除いた部分を返す(末尾の"_"は残す)。
+    // 例: "bos_1_03" → "bos_1_"。StartsWithで照合しても"bos_10_…"には一致しない。
+    public static string GetPuzzleIdPrefix(string puzzleId)
+    {
+        return puzzleId.Substring(0, puzzleId.LastIndexOf('_') + 1);
+    }
+
     private static int BreakPoint(string line, int charsPerLine)
     {
         int cut = charsPerLine;
