@@ -125,7 +125,12 @@ namespace Player
             PointerEventData data = new PointerEventData();
             foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>())
+            {
+                // The event system logs what a handler throws and goes on, as Unity's does.
+                try { h.OnPointerClick(data); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             Vector2 p = ScreenPoint(go);
             Input.SimulatePointerDown(p);
             Input.SimulatePointerUp(p);

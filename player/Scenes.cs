@@ -3,6 +3,7 @@
 // stand-in's lookups (ENGINE.md rule 2).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -18,6 +19,7 @@ namespace Player
             { "Confirm", () => Root<ConfirmController>("Confirm") },
             { "Kiyaku", Kiyaku },
             { "Home", Home },
+            { "Collection", Collection },
             { "PlayGame", PlayGame },
             { "News", () => Hidden(Root<NewsController>("News"), "UI.CommonInfo") },
             { "Help", Help },
@@ -44,6 +46,12 @@ namespace Player
                 slider.GetComponent<Slider>().onValueChanged.AddListener(value => se.onSliderSe());
             }
             if (path == "Common/Prefab/info") prefab.transform.Find("waku").gameObject.AddComponent<NewsButtonEvent>();
+            else if (path == "Collection/Prefab/button.normal")
+            {
+                // A puzzle's frame in the collection grid: its taps open the detail; the marks wait hidden.
+                prefab.AddComponent<CollectionContentButtonEvent>();
+                Hidden(prefab.transform, "pause", "push");
+            }
         }
 
         /// <summary>Objects that the scene holds hidden until the code shows them.</summary>
@@ -67,7 +75,8 @@ namespace Player
         {
             Root<DataDescriptor>("DataDescriptor");
             Root<HttpCommon>("HttpCommon");
-            Root<soundManager>("soundManager", sound => sound.gameObject.AddComponent<AchievementManager>());
+            // The achievements live on the sound object, so they are there in every later scene.
+            Root<soundManager>("soundManager").gameObject.AddComponent<AchievementManager>();
             Root<PrepareController>("Prepare");
         }
 
@@ -322,6 +331,25 @@ namespace Player
             // The close buttons' Inspector events.
             other.transform.Find("UI.Terms/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.CloseWebView);
             other.transform.Find("UI.Privacy/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.PrivacyCloseWebView);
+        }
+
+        static void Collection()
+        {
+            Root<CollectionController>("Collection", collection =>
+            {
+                collection.gameObject.AddComponent<ShareManager>();
+                // The clear count sits in the collection window (looked up by name, and by path for its colour).
+                collection.transform.Find("Collection.Window/fraction");
+                // The recycling scroll view's content, in a viewport as wide as the screen.
+                RectTransform viewport = (RectTransform)collection.transform.Find("Collection.Window/Mask/Collection.Scroll/Viewport");
+                viewport.sizeDelta = new Vector2(Screen.width, viewport.sizeDelta.y);
+                RecyclableItemsScrollContent content = viewport.Find("Content").gameObject.AddComponent<RecyclableItemsScrollContent>();
+                typeof(CollectionController).GetField("scrollContent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(collection, content);
+                Hidden(collection, "UI.CollectionPopUp", "PopupContent");
+                // The genre tabs; the frame of the chosen one shows.
+                foreach (string genre in new[] { "action", "shooting", "thought", "sports", "adventure", "gradius", "parodius", "bomber", "tokimemo", "dracura" })
+                    Hidden(collection, "Genres/button." + genre + "/waku_push");
+            });
         }
     }
 }
