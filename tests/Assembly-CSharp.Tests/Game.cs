@@ -102,6 +102,23 @@ static class Game
         return host;
     }
 
+    /// <summary>A player past the tutorial who opens the puzzle in slot 1 from Home (the first-play tips already seen unless asked for).</summary>
+    public static Host AtPlay(string puzzleId, bool tips = false, Action<PlayerData> change = null, params string[] cleared)
+    {
+        Host host = AtHome(p =>
+        {
+            p.slot1.puzzleId = puzzleId;
+            p.slot1.puzzleType = MasterLoader.getInstance().GetMasterDataByPuzzleId(puzzleId).puzzleType;
+            p.slot1.setFlag = true;
+            change?.Invoke(p);
+        }, cleared.Length > 0 ? cleared : new[] { "twi_05_01" });
+        if (!tips) foreach (int size in new[] { 5, 10, 15 }) PlayerPrefs.SetInt("SAVE_PLAYSUPPORTPOPUP_" + size, 100);
+        host.Execute("click button.Puzzleplay");
+        host.Execute("click Root/AsyncLoad/Puzzle.Select.Contents/Button.puzzle1");
+        Assert.Equal("PlayGame", Engine.ActiveScene);
+        return host;
+    }
+
     /// <summary>The news server replacement on a free port, serving this JSON for both languages (default: its own data).</summary>
     public static NewsServer.Server ServeNews(string json, out string url)
     {
