@@ -1140,6 +1140,9 @@ public class usedNumberKeyManager : MonoBehaviour {
 									qTile.transform.Find ("batsu").gameObject.SetActive (false);
 								}
 							}
+							if (tileI.transform.Find ("maru").gameObject.activeSelf) {
+								secondErrorFlag = false;
+							}
 						}
 						//自動バツ付けがオンなら行をバツで埋める
 						if (this.configManager.getAutoBatsu () && errorFlag) {
