@@ -119,6 +119,16 @@ static class Game
         return host;
     }
 
+    /// <summary>Taps every answer cell of the open puzzle that is not yet ○, with the ○ tool, as a player solving it would.</summary>
+    public static void Solve(Host host)
+    {
+        List<string[]> answer = Host.Resolve("Script").GetComponent<puzzleLoad>().LineAnswer;
+        for (int y = 0; y < answer.Count; y++)
+            for (int x = 0; x < answer[y][0].Length; x++)
+                if (answer[y][0][x] == '1' && !Host.Resolve("tile_" + x + "_" + y).transform.Find("maru").gameObject.activeSelf)
+                    host.Execute("tap tile_" + x + "_" + y);
+    }
+
     /// <summary>The news server replacement on a free port, serving this JSON for both languages (default: its own data).</summary>
     public static NewsServer.Server ServeNews(string json, out string url)
     {

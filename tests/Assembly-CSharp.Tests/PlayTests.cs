@@ -165,10 +165,7 @@ public class PlayTests
     public void MarkingTheAnswerStartsTheResult()
     {
         Host host = Game.AtPlay("sho_05_01");
-        string[] answer = { "01110", "10101", "01110", "00100", "11011" };
-        for (int y = 0; y < 5; y++)
-            for (int x = 0; x < 5; x++)
-                if (answer[y][x] == '1' && Row(y)[x] != '1') host.Execute("tap tile_" + x + "_" + y);
+        Game.Solve(host);
         Assert.Equal(GAMESTATUS.PLAY_RESULT, Host.Resolve("Script").GetComponent<playGame>().gameStatus);
         Assert.True(Host.Resolve("UI/UI.Result").activeSelf);
     }
