@@ -218,6 +218,10 @@ namespace Player
             tiles.tileBatsu2Sprite = Resources.Load<Sprite>("puzzle/Texture/tile_batsu2");
             tiles.answerQTileBgSprite = Resources.Load<Sprite>("puzzle/Texture/qtile_answer");
             tiles.debugTextObj = ui.Find("debugText").gameObject.AddComponent<debugText>();
+            gameUi toolUi = ui.Find("gameUi").gameObject.AddComponent<gameUi>();
+            toolUi.maruTexture = Resources.Load<Texture>("puzzle/Texture/maru");
+            toolUi.batsuTexture = Resources.Load<Texture>("puzzle/Texture/batsu");
+            toolUi.normalTexture = Resources.Load<Texture>("puzzle/Texture/eraser");
             usedNumberKeyManager used = script.AddComponent<usedNumberKeyManager>();
             used.playMat = playMat;
             used.rowKeyMat = rowKeyMat;
