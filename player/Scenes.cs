@@ -309,6 +309,24 @@ namespace Player
             OnClick(footer.Find("camera/Button_zoomin").gameObject, cameras.kakudaiCamera);
             OnClick(footer.Find("camera/Button_zoomout").gameObject, cameras.syukusyouCamera);
 
+            // The tutorial: its window, a centre popup over the board (the absorber is on while it shows) that pages by flick
+            // (tutorialFlick) and by tap (a Button), and its guide above the board (the absorber is off then), each with a
+            // skip button; hidden until tutorialManager shows them.
+            tutorialManager tutorial = script.GetComponent<tutorialManager>();
+            Transform tutorialUi = ui.Find("UI.Tutorial");
+            GameObject tutorialWindow = At(tutorialUi, "window", 0f, 0f), guide = At(tutorialUi, "guide", 0f, 6f);
+            tutorialFlick flick = tutorialWindow.AddComponent<tutorialFlick>();
+            flick.scriptObg = script;
+            flick.rules = new[]
+            {
+                new FlickCallBackRule { deg = 270, callbackName = "OnTutorialFlickLeft" },
+                new FlickCallBackRule { deg = 90, callbackName = "OnTutorialFlickRight" },
+            };
+            OnClick(tutorialWindow, tutorial.pushTutorialWin);
+            OnClick(At(tutorialWindow.transform, "button.skip", 2f, -3f), tutorial.pushTutorialWinSkip);
+            OnClick(At(guide.transform, "button.skip", 2f, 0f), tutorial.pushTutorialWinSkip);
+            Hidden(tutorialUi, "window", "guide");
+
             // Hidden until the code shows them.
             Hidden(footer, "tool_option");
             Hidden(ui, "UI.Pause", "UI.Result", "UI.Result/result/ans/Ip.ScrollView");

@@ -4,6 +4,8 @@ using UnityEngine.UI;
 //
 // チュートリアル(twi_05_01)の進行を管理するクラス
 // スクリプトオブジェクトに playGame, tileManager, multiTouch, backKeyManager などと一緒に付ける。
+// 説明ウィンドウには tutorialFlick(フリックでページ送り)とボタン(タップで次へ: pushTutorialWin)が付き、
+// ウィンドウとガイドのスキップボタンは pushTutorialWinSkip を呼ぶ(どちらもシーンのインスペクタで設定)。
 //
 // ステップ
 //   0     : チュートリアルではない / 未開始
@@ -32,7 +34,6 @@ public class tutorialManager : MonoBehaviour {
 	private DPCommon dpcommon;
 	private tileManager tileManager;
 	private backKeyManager backKeyManager;
-	private tutorialFlick tutorialFlick;
 
 	private bool tutorialFlag = false;
 	private int tutorialStep = STEP_NONE;
@@ -76,29 +77,20 @@ public class tutorialManager : MonoBehaviour {
 		if(backKeyManager == null) {
 			backKeyManager = GetComponent<backKeyManager>();
 		}
-		tutorialFlick = GetComponent<tutorialFlick>();
 
 		Transform tutorialUi = GameObject.Find("UI.Tutorial").transform;
 		windowObj = tutorialUi.Find("window").gameObject;
 		guideObj = tutorialUi.Find("guide").gameObject;
 
-		Button windowSkip = windowObj.transform.Find("button.skip").GetComponent<Button>();
-		windowSkip.onClick.RemoveAllListeners();
-		windowSkip.onClick.AddListener(pushTutorialWinSkip);
-		Button guideSkip = guideObj.transform.Find("button.skip").GetComponent<Button>();
-		guideSkip.onClick.RemoveAllListeners();
-		guideSkip.onClick.AddListener(pushTutorialWinSkip);
-
 		if(tutorialFlag) {
-			windowSkip.transform.Find("Text").GetComponent<Text>().text = MultiTextManager.GetText("tukey08");
-			guideSkip.transform.Find("Text").GetComponent<Text>().text = MultiTextManager.GetText("tukey08");
+			windowObj.transform.Find("button.skip/Text").GetComponent<Text>().text = MultiTextManager.GetText("tukey08");
+			guideObj.transform.Find("button.skip/Text").GetComponent<Text>().text = MultiTextManager.GetText("tukey08");
 			tutorialStep = STEP_PAGE_FIRST;
 			showStep();
 		} else {
 			tutorialStep = STEP_NONE;
 			windowObj.SetActive(false);
 			guideObj.SetActive(false);
-			setFlickEnabled(false);
 		}
 	}
 
@@ -170,7 +162,6 @@ public class tutorialManager : MonoBehaviour {
 			guideObj.SetActive(false);
 			windowObj.transform.Find("text").GetComponent<Text>().text = MultiTextManager.GetText("tukey" + tutorialStep.ToString("D2"));
 			windowObj.transform.Find("page").GetComponent<Text>().text = tutorialStep + "/" + STEP_PAGE_LAST;
-			setFlickEnabled(true);
 			tileManager.absoberObj.SetActive(true);
 			backKeyManager.setBackKeyStatus(BACKKEY_TUTORIAL_WINDOW);
 
@@ -178,7 +169,6 @@ public class tutorialManager : MonoBehaviour {
 			// 盤面ガイド開始のポップアップ(Yes か バックキーで nextStep)
 			windowObj.SetActive(false);
 			guideObj.SetActive(false);
-			setFlickEnabled(false);
 			tileManager.absoberObj.SetActive(true);
 			dpcommon.ShowPopupYes(
 				MultiTextManager.GetText("tukey09"),false,new DPCommon.onClosePopupYes(nextStep),false
@@ -191,7 +181,6 @@ public class tutorialManager : MonoBehaviour {
 			windowObj.SetActive(false);
 			guideObj.SetActive(true);
 			guideObj.transform.Find("text").GetComponent<Text>().text = MultiTextManager.GetText("tukey" + (tutorialStep - STEP_TAP + 10).ToString("D2"));
-			setFlickEnabled(false);
 			if(tutorialStep == STEP_TAP) {
 				// ポップアップを閉じたタップが盤面に届かないように少し待つ
 				Invoke("delayOffAbsober", 0.5f);
@@ -227,7 +216,6 @@ public class tutorialManager : MonoBehaviour {
 		tutorialStep = STEP_END;
 		windowObj.SetActive(false);
 		guideObj.SetActive(false);
-		setFlickEnabled(false);
 		backKeyManager.setBackKeyStatus(BackKeyStatus.PlayGameCommon);
 	}
 
@@ -264,32 +252,15 @@ public class tutorialManager : MonoBehaviour {
 		return true;
 	}
 
-	// フリック検出(tutorialFlick)は説明ウィンドウを出している間だけ動かす
-	private void setFlickEnabled(bool flag) {
-		if(tutorialFlick != null) {
-			tutorialFlick.enabled = flag;
-		}
-	}
-
 	private void delayOffAbsober() {
 		tileManager.absoberObj.SetActive(false);
 	}
 
-	/* tutorialFlick からの SendMessage */
-
-	// ページのタップで次へ
-	private void OnTutorialTouch() {
+	// 説明ウィンドウのタップで次へ(フリックでのページ送りは tutorialFlick が nextStep / backStep を呼ぶ)
+	public void pushTutorialWin() {
 		if(tutorialFlag && tutorialStep >= STEP_PAGE_FIRST && tutorialStep <= STEP_PAGE_LAST) {
 			soundManager.instance.Play("SE_SELECT");
 			nextStep();
 		}
-	}
-
-	// フリックでのページ送り(nextStep / backStep と効果音)は tutorialFlick 自身の同名メソッドが行う。
-	// 同じオブジェクトに届くので、ここで重ねてページを動かさない。
-	private void OnTutorialFlickLeft() {
-	}
-
-	private void OnTutorialFlickRight() {
 	}
 }
