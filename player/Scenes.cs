@@ -309,6 +309,65 @@ namespace Player
             OnClick(footer.Find("camera/Button_zoomin").gameObject, cameras.kakudaiCamera);
             OnClick(footer.Find("camera/Button_zoomout").gameObject, cameras.syukusyouCamera);
 
+            // Group E: the pause menu (a popup at the centre, the absorber under it), the hint button, and the debug tools
+            // (the debug button, hidden by playGame, opens its menu; the menu sits above the header, off the board).
+            Transform pauseMenu = pause.pauseObj.transform;
+            OnClick(pause.pauseBtnObj, pause.changePauseWindow);
+            OnClick(pauseMenu.Find("icon_resume").gameObject, pause.changePauseWindow);
+            OnClick(pauseMenu.Find("icon_title").gameObject, pause.pushPauseTitle);
+            OnClick(pauseMenu.Find("icon_restart").gameObject, pause.pushPauseRestart);
+            OnClick(pauseMenu.Find("icon_trush").gameObject, pause.pushPauseDelete);
+            OnClick(pauseMenu.Find("icon_trush").gameObject, pause.showJudgmentDelete);
+            OnClick(pauseMenu.Find("icon_config").gameObject, script.GetComponent<configManager>().openConfig);
+            // The help icon: no file of the play screen holds a help method, so no event is wired to it.
+            pauseMenu.Find("icon_help").GetComponent<Button>();
+            GameObject hintBtn = header.Find("button.hint").gameObject;
+            hintBtn.GetComponent<HintClock>().LimitSecond = 600;
+            OnClick(hintBtn, hints.pushHintBtn);
+            GameObject debugBtn = play.debugBtn.gameObject;
+            debugBtn.transform.localPosition = new Vector3(3f, 9f, 0f);
+            Transform debugUi = At(ui, "UI.Debug", 0f, 11f).transform, canvas = debugUi.Find("Canvas");
+            debugMenu debug = debugBtn.AddComponent<debugMenu>();
+            debug.menuObj = debugUi.gameObject;
+            debug.scriptObj = script;
+            debug.goalGraObj = At(ui, "image.goalGra", BoardCentre.x, BoardCentre.y);
+            canvas.Find("puzzleId_text").gameObject.AddComponent<debugText>();
+            OnClick(debugBtn, debug.onOffPush);
+            OnClick(canvas.Find("button.reset").gameObject, debug.gameReset);
+            OnClick(canvas.Find("button.title").gameObject, debug.goTitle);
+            OnClick(canvas.Find("button.goal").gameObject, debug.goGoal);
+            OnClick(canvas.Find("button.config").gameObject, debug.goConfig);
+            OnClick(canvas.Find("button.tool2").gameObject, debug.goTool2);
+            OnClick(canvas.Find("button.result").gameObject, debug.goPlayGameTest);
+            OnClick(canvas.Find("button.goalGra").gameObject, debug.goGoalGra);
+            OnClick(canvas.Find("button.deleteHint").gameObject, hints.deleteHintPower);
+            // The puzzle picker: one dropdown for each part of the id (<id>_<A>_<B>); its list (the Template, shown while it is open) scrolls to the choice.
+            string[] parts = { "id", "numA", "numB" };
+            for (int i = 0; i < parts.Length; i++)
+            {
+                GameObject dropdownObj = canvas.Find("dropdown." + parts[i]).gameObject;
+                Dropdown dropdown = dropdownObj.GetComponent<Dropdown>();
+                debugDropdown picker = dropdownObj.AddComponent<debugDropdown>();
+                picker.scriptObj = script;
+                picker.debugTextObj = tiles.debugTextObj;
+                picker.findBatsu = canvas.Find("findBatsu").gameObject;
+                picker.debugNum = i + 2;
+                typeof(debugDropdown).GetField("dropdown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(picker, dropdown);
+                dropdown.onValueChanged.AddListener(picker.OnValueChanged);
+                GameObject list = dropdownObj.transform.Find("Template").gameObject;
+                list.AddComponent<debugDropdownScrollRect>().dropdown = dropdown;
+                list.SetActive(false);
+            }
+            GameObject toggleObj = canvas.Find("toggle.autoBatsu").gameObject;
+            Toggle toggle = toggleObj.GetComponent<Toggle>();
+            toggle.isOn = false;
+            debugtoggle autoBatsu = toggleObj.AddComponent<debugtoggle>();
+            autoBatsu.scriptObj = script;
+            autoBatsu.debugTextObj = tiles.debugTextObj;
+            typeof(debugtoggle).GetField("Toggle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(autoBatsu, toggle);
+            toggle.onValueChanged.AddListener(autoBatsu.OnValueChanged);
+            Hidden(ui, "UI.Debug", "UI.Debug/Canvas/findBatsu", "image.goalGra");
+
             // Hidden until the code shows them.
             Hidden(footer, "tool_option");
             Hidden(ui, "UI.Pause", "UI.Result", "UI.Result/result/ans/Ip.ScrollView");

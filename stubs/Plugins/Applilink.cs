@@ -1,5 +1,6 @@
-// Stand-ins for the Applilink ad SDK (ads: not rebuilt). Each writes what it is asked to the log;
-// no ad is ever shown, so the SDK never answers.
+// Stand-ins for the Applilink ad SDK (ads: not rebuilt). Each writes what it is asked to the log.
+// No ad can be shown here: an interstitial is answered at once with "ClosedWithError", sent to the
+// named object's method as the SDK does through UnitySendMessage; no banner ever loads.
 using UnityEngine;
 
 public class UnityApplilinkListener : MonoBehaviour
@@ -11,25 +12,28 @@ public static class UnityApplilinkPlugin
 {
     public enum AdVerticalAlign { TOP, CENTER, Bottom }
 
-    static bool open;
-
     public static void OpenRecommendInterstitial(string location, string gameObjectName, string functionName)
     {
         Debug.Log("[Applilink] OpenRecommendInterstitial " + location);
-        open = true;
+        ClosedWithError(gameObjectName, functionName);
     }
 
     public static void OpenRecommendInterstitial(string location, int posX, int posY, int length, AdVerticalAlign valign, string gameObjectName, string functionName)
     {
         Debug.Log("[Applilink] OpenRecommendInterstitial " + location + " at " + posX + "," + posY + " " + length + " " + valign);
-        open = true;
+        ClosedWithError(gameObjectName, functionName);
     }
 
+    /// <summary>The SDK's answer when no ad could be shown, to the object and method the caller named.</summary>
+    static void ClosedWithError(string gameObjectName, string functionName)
+    {
+        Debug.Log("[Applilink] no ad: " + gameObjectName + "." + functionName + "(\"ClosedWithError\")");
+        GameObject.Find(gameObjectName).SendMessage(functionName, "ClosedWithError");
+    }
+
+    /// <summary>No interstitial stays open (each is answered at once), so there is nothing to close.</summary>
     public static void CloseRecommendInterstitial()
     {
-        if (!open) return;
-        Debug.Log("[Applilink] CloseRecommendInterstitial");
-        open = false;
     }
 
     public static void SetRecommendAdAreaVisible(int visible)

@@ -148,17 +148,20 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.components).Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         }
 
-        /// <summary>Calls the method (any access, no argument) on every behaviour of the object that has it.</summary>
-        public void SendMessage(string methodName)
+        /// <summary>Calls the method (any access; no argument, or the one given) on every behaviour of the object that has it.</summary>
+        public void SendMessage(string methodName) { Send(methodName, new object[0]); }
+        public void SendMessage(string methodName, object value) { Send(methodName, new[] { value }); }
+
+        void Send(string methodName, object[] args)
         {
             bool received = false;
             foreach (Component c in components.ToList())
             {
                 if (!(c is MonoBehaviour) || c.destroyed) continue;
-                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, 0);
+                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, args.Length);
                 if (m == null) continue;
                 received = true;
-                m.Invoke(c, null);
+                m.Invoke(c, args);
             }
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
