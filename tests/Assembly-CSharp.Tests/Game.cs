@@ -119,6 +119,16 @@ static class Game
         return host;
     }
 
+    /// <summary>The marks of one row of the board, as the save writes them: 3 blank, 1 ○, 0 ×.</summary>
+    public static string Row(int y, int size = 5)
+    {
+        return string.Concat(Enumerable.Range(0, size).Select(x =>
+        {
+            Transform tile = Host.Resolve("tile_" + x + "_" + y).transform;
+            return tile.Find("maru").gameObject.activeSelf ? "1" : tile.Find("batsu").gameObject.activeSelf ? "0" : "3";
+        }));
+    }
+
     /// <summary>Taps every answer cell of the open puzzle that is not yet ○, with the ○ tool, as a player solving it would.</summary>
     public static void Solve(Host host)
     {

@@ -10,16 +10,6 @@ public class PlayTests
 {
     const string Footer = "UI/UI.PuzzleFooter/";
 
-    /// <summary>The marks of one row, as the save writes them: 3 blank, 1 ○, 0 ×.</summary>
-    static string Row(int y, int size = 5)
-    {
-        return string.Concat(Enumerable.Range(0, size).Select(x =>
-        {
-            Transform tile = Host.Resolve("tile_" + x + "_" + y).transform;
-            return tile.Find("maru").gameObject.activeSelf ? "1" : tile.Find("batsu").gameObject.activeSelf ? "0" : "3";
-        }));
-    }
-
     /// <summary>Whether a clue number is crossed out: "left_1_0" is row 1's first clue, "top_0_0" column 0's.</summary>
     static bool Crossed(string clue)
     {
@@ -38,7 +28,7 @@ public class PlayTests
         // Row 1 of sho_05_01 is 10101: three clues of 1, left to right; column 2 is 10111: 1 and 3, top to bottom.
         for (int i = 0; i < 3; i++) Assert.True(Host.Resolve("qTile_left_1_" + i).transform.Find("num_1").gameObject.activeSelf);
         Assert.True(Host.Resolve("qTile_top_2_0").transform.Find("num_4").gameObject.activeSelf);
-        Assert.Equal("33333", Row(0));
+        Assert.Equal("33333", Game.Row(0));
         Assert.Contains("[USnd] Play BG_NORMAL_01", Game.Log);
         Assert.Equal(MultiTextManager.GetText("pgkey40"), Host.Resolve("Ui.CommnYes(Clone)/waku/maintext").GetComponent<Text>().text);
         host.Execute("click Ui.CommnYes(Clone)/waku/Button.Yes");
@@ -52,7 +42,7 @@ public class PlayTests
     {
         Host host = Game.AtPlay("sho_05_01", change: p => AutoBatsu(false));
         host.Execute("tap tile_1_0");
-        Assert.Equal("31333", Row(0));
+        Assert.Equal("31333", Game.Row(0));
         Assert.Contains("[USnd] Play SE_PAINT", Game.Log);
 
         // A drag from tile_0_2 along the row: the count shows while the finger is down, and the run is marked on release.
@@ -63,18 +53,18 @@ public class PlayTests
         Assert.True(Host.Resolve("countANumber").transform.Find("num_3").gameObject.activeInHierarchy);
         Input.SimulatePointerUp(to);
         host.Wait(0.2f);
-        Assert.Equal("11133", Row(2));
+        Assert.Equal("11133", Game.Row(2));
         Assert.False(Host.Resolve("countANumber").activeSelf);
 
         host.Execute("click " + Footer + "tool/Button_batsu");
         host.Execute("tap tile_4_4");
-        Assert.Equal("33330", Row(4));
+        Assert.Equal("33330", Game.Row(4));
         Assert.Contains("[USnd] Play SE_XMARK", Game.Log);
         host.Execute("click " + Footer + "tool/Button_eraser");
         host.Execute("tap tile_4_4");
         host.Execute("tap tile_1_0");
-        Assert.Equal("33333", Row(4));
-        Assert.Equal("33333", Row(0));
+        Assert.Equal("33333", Game.Row(4));
+        Assert.Equal("33333", Game.Row(0));
         Assert.Contains("[USnd] Play SE_ERASE", Game.Log);
     }
 
@@ -102,7 +92,7 @@ public class PlayTests
     {
         Host host = Game.AtPlay("sho_05_01", change: p => AutoBatsu(autoBatsu));
         host.Execute("drag tile_1_0 tile_3_0");
-        Assert.Equal(row, Row(0));
+        Assert.Equal(row, Game.Row(0));
         Assert.True(Crossed("left_0_0"));
         Assert.Contains("[USnd] Play SE_LINE", Game.Log);
     }
@@ -129,16 +119,16 @@ public class PlayTests
         host.Execute("tap tile_2_1");
         Assert.True(Enabled("Button_undo"));
         host.Execute("click " + Footer + "undo_redo/Button_undo");
-        Assert.Equal("33333", Row(1));
+        Assert.Equal("33333", Game.Row(1));
         Assert.True(Enabled("Button_redo"));
         host.Execute("click " + Footer + "undo_redo/Button_undo");
-        Assert.Equal("33333", Row(0));
+        Assert.Equal("33333", Game.Row(0));
         Assert.False(Enabled("Button_undo"));
         host.Execute("click " + Footer + "undo_redo/Button_redo");
-        Assert.Equal("31333", Row(0));
-        Assert.Equal("33333", Row(1));
+        Assert.Equal("31333", Game.Row(0));
+        Assert.Equal("33333", Game.Row(1));
         host.Execute("click " + Footer + "undo_redo/Button_redo");
-        Assert.Equal("33133", Row(1));
+        Assert.Equal("33133", Game.Row(1));
         Assert.False(Enabled("Button_redo"));
     }
 
@@ -157,7 +147,7 @@ public class PlayTests
         host.Execute("click button.Puzzleplay");
         Assert.True(Host.Resolve("Root/AsyncLoad/Puzzle.Select.Contents/Button.puzzle1/preview/previewTile_maru_1_0").activeSelf);
         host.Execute("click Root/AsyncLoad/Puzzle.Select.Contents/Button.puzzle1");
-        Assert.Equal("01333", Row(0));
+        Assert.Equal("01333", Game.Row(0));
         Assert.True(string.CompareOrdinal(Host.Resolve("UI/UI.PuzzleHeader/UI.Count/text.Time").GetComponent<Text>().text, time) >= 0);
     }
 
@@ -179,10 +169,10 @@ public class PlayTests
         // The pointer starts at the centre, tile_2_2.
         host.Execute("click " + Tools + "arrows/Button_up");
         host.Execute("click " + Tools + "Button_maru");
-        Assert.Equal("33133", Row(1));
+        Assert.Equal("33133", Game.Row(1));
         host.Execute("click " + Tools + "arrows/Button_left");
         host.Execute("click " + Tools + "Button_batsu");
-        Assert.Equal("30133", Row(1));
+        Assert.Equal("30133", Game.Row(1));
 
         // Held down, an arrow repeats; with the ○ lock on, each step marks.
         host.Execute("click " + Tools + "maru_straight");
@@ -192,9 +182,9 @@ public class PlayTests
         host.Wait(0.5f);
         Input.SimulatePointerUp(Host.ScreenPoint(down));
         host.Wait(0.2f);
-        Assert.Equal("31333", Row(2));
-        Assert.Equal("31333", Row(3));
-        Assert.Equal("31333", Row(4));
+        Assert.Equal("31333", Game.Row(2));
+        Assert.Equal("31333", Game.Row(3));
+        Assert.Equal("31333", Game.Row(4));
     }
 
     [Fact]
@@ -207,7 +197,7 @@ public class PlayTests
         Vector3 before = pivot.position;
         host.Execute("drag tile_7_7 tile_5_7");
         Assert.True(pivot.position.x < before.x);
-        Assert.Equal("033333333333330", Row(7, 15));
+        Assert.Equal("033333333333330", Game.Row(7, 15));
         host.Execute("click " + Footer + "Button_kakudai");
         Assert.Equal(1f, pivot.localScale.x);
         float size = Camera.main.orthographicSize;

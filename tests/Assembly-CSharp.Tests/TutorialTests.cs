@@ -25,16 +25,6 @@ public class TutorialTests
         return host;
     }
 
-    /// <summary>The marks of one row: 3 blank, 1 ○, 0 ×.</summary>
-    static string Row(int y)
-    {
-        return string.Concat(Enumerable.Range(0, 5).Select(x =>
-        {
-            Transform tile = Host.Resolve("tile_" + x + "_" + y).transform;
-            return tile.Find("maru").gameObject.activeSelf ? "1" : tile.Find("batsu").gameObject.activeSelf ? "0" : "3";
-        }));
-    }
-
     static void Taps(Host host, params string[] tiles)
     {
         foreach (string tile in tiles) host.Execute("tap " + tile);
@@ -114,24 +104,24 @@ public class TutorialTests
         host.Execute("click " + Popup + "Button.Yes");
         host.Execute(Pen);
         host.Execute("tap tile_0_0");
-        Assert.Equal("33333", Row(0));
+        Assert.Equal("33333", Game.Row(0));
         Assert.Equal(MultiTextManager.GetText("tukey10"), TextAt(Guide + "/text"));
         host.Execute("tap tile_2_0");
-        Assert.Equal("33133", Row(0));
+        Assert.Equal("33133", Game.Row(0));
 
         // Step 42: a drag over row 1 (01111) fills its answer cells but tile_1_1 and tile_4_1.
         host.Execute("drag tile_0_1 tile_4_1");
-        Assert.Equal("33113", Row(1));
+        Assert.Equal("33113", Game.Row(1));
         host.Execute(Cross);
         host.Execute("tap tile_2_2");
-        Assert.Equal("33333", Row(2));
+        Assert.Equal("33333", Game.Row(2));
 
         host.Execute("click " + Guide + "/button.skip");
         Assert.False(Shown(Guide));
         host.Execute(Pen);
         host.Execute("tap tile_0_2");
         host.Execute("tap tile_1_1");
-        Assert.Equal("33333", Row(2));
-        Assert.Equal("31113", Row(1));
+        Assert.Equal("33333", Game.Row(2));
+        Assert.Equal("31113", Game.Row(1));
     }
 }
