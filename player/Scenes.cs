@@ -281,13 +281,13 @@ namespace Player
             result.debugBtn = play.debugBtn;
             script.AddComponent<ShareManager>();
             tools.scriptObg = script;
-            foreach (string name in new[] { "maru", "batsu", "eraser" })
-            {
-                // The pressed sprites are the ones getMode reads the selected tool from.
-                string pressed = name == "maru" ? "pencil_press" : name + "_press";
-                typeof(gameBtn).GetField("img_" + name).SetValue(tools, Resources.Load<Sprite>("puzzle/Texture/" + name));
-                typeof(gameBtn).GetField("img_" + name + "2").SetValue(tools, Resources.Load<Sprite>("puzzle/Texture/" + pressed));
-            }
+            tools.img_maru = Resources.Load<Sprite>("puzzle/Texture/maru");
+            tools.img_batsu = Resources.Load<Sprite>("puzzle/Texture/batsu");
+            tools.img_eraser = Resources.Load<Sprite>("puzzle/Texture/eraser");
+            // The pressed sprites are the ones getMode reads the selected tool from.
+            tools.img_maru2 = Resources.Load<Sprite>("puzzle/Texture/pencil_press");
+            tools.img_batsu2 = Resources.Load<Sprite>("puzzle/Texture/batsu_press");
+            tools.img_eraser2 = Resources.Load<Sprite>("puzzle/Texture/eraser_press");
 
             // The Inspector's events.
             OnClick(footer.Find("undo_redo/Button_undo").gameObject, tiles.doUndo);
@@ -410,8 +410,8 @@ namespace Player
             OtherController other = Root<OtherController>("Other");
             Hidden(other, "UI.Terms", "UI.Privacy");
             // The close buttons' Inspector events.
-            other.transform.Find("UI.Terms/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.CloseWebView);
-            other.transform.Find("UI.Privacy/WebViewFrame/batsu").GetComponent<Button>().onClick.AddListener(other.PrivacyCloseWebView);
+            OnClick(other.transform.Find("UI.Terms/WebViewFrame/batsu").gameObject, other.CloseWebView);
+            OnClick(other.transform.Find("UI.Privacy/WebViewFrame/batsu").gameObject, other.PrivacyCloseWebView);
         }
 
         static void Collection()

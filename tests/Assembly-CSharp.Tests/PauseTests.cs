@@ -16,15 +16,7 @@ public class PauseTests
     static string[] Answer(string puzzleId) { return Resources.Load<TextAsset>("puzzle/problems/" + puzzleId).text.Split('\n').Select(r => r.Trim()).Where(r => r.Length > 0).ToArray(); }
 
     /// <summary>The board as marks: 1 ○, 0 ×, 3 blank, row by row.</summary>
-    static string Board(int size)
-    {
-        Transform mat = Host.Resolve("playMat").transform;
-        return string.Join(",", Enumerable.Range(0, size).Select(y => string.Concat(Enumerable.Range(0, size).Select(x =>
-        {
-            Transform tile = mat.Find("tile_" + x + "_" + y);
-            return tile.Find("maru").gameObject.activeSelf ? "1" : tile.Find("batsu").gameObject.activeSelf ? "0" : "3";
-        }))));
-    }
+    static string Board(int size) { return string.Join(",", Enumerable.Range(0, size).Select(y => Game.Row(y, size))); }
 
     /// <summary>How many cells the board marks; each must be right (○ on a filled cell, × on an empty one).</summary>
     static int RightMarks(string puzzleId)
@@ -35,15 +27,6 @@ public class PauseTests
     }
 
     static int Seconds(string mmss) { return int.Parse(mmss.Substring(0, 2)) * 60 + int.Parse(mmss.Substring(3)); }
-
-    static void Solve(Host host, string puzzleId)
-    {
-        host.Execute("click UI/UI.PuzzleFooter/tool/Button_maru");
-        string[] answer = Answer(puzzleId);
-        for (int y = 0; y < answer.Length; y++)
-            for (int x = 0; x < answer.Length; x++)
-                if (answer[y][x] == '1') host.Execute("tap tile_" + x + "_" + y);
-    }
 
     [Fact]
     public void PauseStopsTheClockAndTheMusicUntilTheMenuCloses()
@@ -142,7 +125,8 @@ public class PauseTests
             Assert.False(Host.Resolve(Pause + icon).GetComponent<Button>().interactable);
         host.Execute("key Escape");
 
-        Solve(host, "twi_05_01");
+        host.Execute("click UI/UI.PuzzleFooter/tool/Button_maru");
+        Game.Solve(host);
         host.Execute("wait 5");
         Assert.Equal(MultiTextManager.GetText("pgkey29"), TextAt("Ui.CommnYes(Clone)/waku/maintext"));
         Assert.Equal(12, OnScript<backKeyManager>().getBackKeyStatus());
