@@ -62,7 +62,8 @@ namespace Player
         // ---- finding what the user points at ----
 
         /// <summary>A Transform path from a root object, or a name anywhere in the scene (active objects first).
-        /// A child's name may end in [N]: the N-th child of that name (from 1), as in a list of cloned items.</summary>
+        /// A name may end in [N]: the N-th child of that name (from 1), as in a list of cloned items; alone, the
+        /// N-th object of that name on the screen, in the order Show lists them.</summary>
         public static GameObject Resolve(string path)
         {
             string[] parts = path.Split('/');
@@ -72,22 +73,36 @@ namespace Player
                 Transform t = root.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
                 {
-                    int open = parts[i].EndsWith("]") ? parts[i].LastIndexOf('[') : -1;
-                    if (open > 0)
-                        t = Children(t).Where(c => c.name == parts[i].Substring(0, open))
-                            .ElementAtOrDefault(int.Parse(parts[i].Substring(open + 1, parts[i].Length - open - 2)) - 1);
+                    int n = Indexed(parts[i], out string name);
+                    if (n > 0)
+                        t = Children(t).Where(c => c.name == name).ElementAtOrDefault(n - 1);
                     else
-                        t = Children(t).Where(c => c.name == parts[i]).OrderBy(c => c.gameObject.activeSelf ? 0 : 1).FirstOrDefault();
+                        t = Children(t).Where(c => c.name == name).OrderBy(c => c.gameObject.activeSelf ? 0 : 1).FirstOrDefault();
                 }
                 if (t != null) return t.gameObject;
             }
             if (parts.Length == 1)
             {
-                List<GameObject> all = Engine.Roots.SelectMany(r => Subtree(r.transform)).Select(t => t.gameObject).Where(g => g.name == path).ToList();
-                GameObject found = all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
+                int n = Indexed(path, out string name);
+                List<GameObject> all = Engine.Roots.SelectMany(r => Subtree(r.transform)).Select(t => t.gameObject).Where(g => g.name == name).ToList();
+                GameObject found = n > 0 ? all.Where(g => g.activeInHierarchy).ElementAtOrDefault(n - 1)
+                    : all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
                 if (found != null) return found;
             }
             throw new HostException("nothing at " + path);
+        }
+
+        /// <summary>The N of a name ending in [N] (0 when it has none), and the name without it.</summary>
+        static int Indexed(string part, out string name)
+        {
+            int open = part.EndsWith("]") ? part.LastIndexOf('[') : -1;
+            if (open > 0 && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out int n))
+            {
+                name = part.Substring(0, open);
+                return n;
+            }
+            name = part;
+            return 0;
         }
 
         static IEnumerable<Transform> Children(Transform t)
