@@ -2,6 +2,7 @@
 // screen shows. The player reads these as commands; the tests call them directly.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -40,10 +41,10 @@ namespace Player
                 case "drag": Drag(Need(arg), Need(w.Length > 2 ? w[2] : null)); break;
                 case "flick": Flick(Need(arg), Need(w.Length > 2 ? w[2] : null)); break;
                 case "key": Key(Need(arg)); break;
-                case "slider": Slider(Need(arg), float.Parse(Need(w.Length > 2 ? w[2] : null))); break;
-                case "dropdown": Dropdown(Need(arg), int.Parse(Need(w.Length > 2 ? w[2] : null))); break;
+                case "slider": Slider(Need(arg), (float)Number(w.Length > 2 ? w[2] : null, NumberStyles.Float)); break;
+                case "dropdown": Dropdown(Need(arg), (int)Number(w.Length > 2 ? w[2] : null, NumberStyles.Integer)); break;
                 case "toggle": Toggle(Need(arg), Need(w.Length > 2 ? w[2] : null) == "on"); break;
-                case "wait": Wait(float.Parse(Need(arg))); return;
+                case "wait": Wait((float)Number(arg, NumberStyles.Float)); return;
                 case "show": Console.Write(Show(arg)); return;
                 case "quit": Quit(); return;
                 default: throw new HostException("unknown command: " + w[0]);
@@ -57,6 +58,12 @@ namespace Player
         {
             if (arg == null) throw new HostException("missing argument");
             return arg;
+        }
+
+        static double Number(string arg, NumberStyles style)
+        {
+            if (!double.TryParse(Need(arg), style, CultureInfo.CurrentCulture, out double value)) throw new HostException("not a number: " + arg);
+            return value;
         }
 
         // ---- finding what the user points at ----
@@ -159,7 +166,7 @@ namespace Player
             Input.SimulatePointerUp(p);
         }
 
-        /// <summary>A finger down on one object, moved to the other, and up.</summary>
+        /// <summary>A finger down on one object, moved to the other, and up; the object pressed gets the pointer-up.</summary>
         public void Drag(string from, string to)
         {
             GameObject start = ResolveActive(from);
@@ -169,6 +176,7 @@ namespace Player
             const int steps = 10;
             for (int i = 1; i <= steps; i++) Input.SimulatePointerMove(a + (b - a) * ((float)i / steps));
             Input.SimulatePointerUp(b);
+            foreach (IPointerUpHandler h in start.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData());
         }
 
         /// <summary>A quick swipe of 100 px from the object's screen position.</summary>

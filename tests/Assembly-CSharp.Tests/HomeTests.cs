@@ -139,6 +139,7 @@ public class HomeTests
         host.Execute("slider configScreen/Mask/bgm_slider 0");
         Assert.Equal(0, PlayerPrefs.GetInt("SAVE_CONFIG_BGM_ON"));
         Assert.Equal(0f, USnd.AudioManager.GetVolume("BGM"));
+        Assert.Throws<HostException>(() => host.Execute("slider configScreen/Mask/bgm_slider half"));
         host.Execute("slider configScreen/Mask/bgm_slider 50");
         Assert.Equal(1, PlayerPrefs.GetInt("SAVE_CONFIG_BGM_ON"));
         Assert.Equal(50, PlayerPrefs.GetInt("SAVE_CONFIG_BGM_VOL"));

@@ -39,6 +39,8 @@ public class OtherScreensTests
             Assert.False(Shown(Item(3) + "important"));
             Assert.False(Shown(Item(1) + "newmark"));
             Assert.True(Shown(Item(3) + "newmark"));
+            host.Execute("drag " + Item(1).TrimEnd('/') + " " + Item(2).TrimEnd('/'));
+            Assert.Contains("OnPointerUp", Game.Log);
 
             host.Execute("click " + Item(3).TrimEnd('/'));
             Assert.Equal(title("2"), TextAt("News/UI.CommonInfo/waku/tittle"));
