@@ -467,7 +467,7 @@ public class configManager : MonoBehaviour {
 
         if (init_f) {
 
-            if (this.bgm_volume == value) {
+            if (this.bgm_f && this.bgm_volume == value) {
                 return;
             }
 
@@ -495,7 +495,7 @@ public class configManager : MonoBehaviour {
 
         if (init_f) {
 
-            if (this.se_volume == value) {
+            if (this.se_f && this.se_volume == value) {
                 return;
             }
 

@@ -74,6 +74,20 @@ public class CollectionTests
     }
 
     [Fact]
+    public void TheBackKeyClosesADetailOfAnotherGenreAndKeepsTheShownGenre()
+    {
+        Host host = AtCollection(null, "sho_05_01", "act_10_01");
+        host.Execute("click waku1");
+        host.Execute("click " + Waku + "arrow.R");
+        Assert.Equal(Title("sho_05_01"), TextAt(Waku + "chara_name"));
+        host.Execute("key Escape");
+        Assert.False(Shown("Collection/UI.CollectionPopUp"));
+        host.Execute("key Escape");
+        Assert.Equal("Home", Engine.ActiveScene);
+        Assert.Equal("action", PlayerPrefs.GetString(CollectionController.KEY_SELECTED_THEME));
+    }
+
+    [Fact]
     public void ABossPieceShowsOnlyItsClearedPiecesAndStaysLockedUntilAllAre()
     {
         Host host = AtCollection(null, "bos_01_03", "bos_01_01", "mbs_01_01", "mbs_01_02", "mbs_01_03", "mbs_01_04");

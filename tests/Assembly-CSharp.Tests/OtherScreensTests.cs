@@ -55,6 +55,23 @@ public class OtherScreensTests
     }
 
     [Fact]
+    public void ANewsItemOpenedTwiceClosesWithOneTap()
+    {
+        using (Game.ServeNews(null, out string url))
+        {
+            Host host = Game.AtHomeWithNews(null, url);
+            host.Execute("click button.info");
+            host.Execute("click " + Item(1).TrimEnd('/'));
+            host.Execute("key Escape");
+            host.Execute("click " + Item(1).TrimEnd('/'));
+            int before = Game.Log.Length;
+            host.Execute("click News/UI.CommonInfo/waku/batsu");
+            Assert.False(Shown("News/UI.CommonInfo"));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Game.Log.Substring(before), "Play SE_CANCEL"));
+        }
+    }
+
+    [Fact]
     public void HelpAsksForAReviewAndStartsTheTutorial()
     {
         Host host = Through(null, "button.help");

@@ -126,8 +126,8 @@ public class StartTests
         Game.SavePlayer(p => p.countryRegion = 99);
         new PuzzleClearData().StoreClearData("twi_05_01", "00:01:02");
         host.Quit();
-        Assert.True(File.Exists(Application.persistentDataPath + "PPlayer.txt"));
-        Assert.True(File.Exists(Application.persistentDataPath + "PClear.txt"));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "PPlayer.txt")));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "PClear.txt")));
 
         File.Delete(PlayerPrefs.FilePath);
         Game.Start(Game.DataPath);

@@ -13,10 +13,10 @@ public class DataDescriptor : MonoBehaviour {
 	private MasterLoader master;
 
 	//ファイル系
-	public static string fileNameGame   = "PGame.txt";
-	public static string fileNameParam  = "PParam.txt";
-	public static string fileNamePlayer = "PPlayer.txt";
-	public static string fileNameClear  = "PClear.txt";
+	public static string fileNameGame   = "/PGame.txt";
+	public static string fileNameParam  = "/PParam.txt";
+	public static string fileNamePlayer = "/PPlayer.txt";
+	public static string fileNameClear  = "/PClear.txt";
 
 	/**
 	*	キーを格納する配列

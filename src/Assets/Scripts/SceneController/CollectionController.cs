@@ -313,7 +313,7 @@ public class CollectionController : MonoBehaviour, IRecyclableItemsScrollContent
 	List<string> CreateIndexListTheme(PuzzleTheme theme, ref List<Dictionary<string, string>> clearDataList)
 	{
 		var indexListTheme = new List<string>();
-		var masterdataList = this.master.GetMasterDataListByPuzzleTheme(theme, 3, true);
+		var masterdataList = this.master.GetMasterDataListByPuzzleTheme(theme, 3, this.exclusionOmakeFlg);
 		foreach (var data in masterdataList)
 		{
 			var removeIndex = -1;
@@ -836,6 +836,7 @@ public class CollectionController : MonoBehaviour, IRecyclableItemsScrollContent
 			collectionContentButtonEvent.selectedPuzzleId = data.puzzleId;
 			waku1.transform.Find("icon").gameObject.SetActive(false);
 			waku1.transform.Find("newmark").gameObject.SetActive(false);
+			waku1.transform.Find("pause").gameObject.SetActive(false);
 		}
 
 		if (data2 != null)
@@ -884,6 +885,7 @@ public class CollectionController : MonoBehaviour, IRecyclableItemsScrollContent
 				collectionContentButtonEvent.selectedPuzzleId = data2.puzzleId;
 				waku2.transform.Find("icon").gameObject.SetActive(false);
 				waku2.transform.Find("newmark").gameObject.SetActive(false);
+				waku2.transform.Find("pause").gameObject.SetActive(false);
 			}
 		}
 		else
@@ -1701,6 +1703,7 @@ public class CollectionController : MonoBehaviour, IRecyclableItemsScrollContent
 					detail.SetActive(false);
 					detailContent.SetActive(false);
 					this.state = 0;
+					this.selectedTheme = this.selectedThemeBackupCursor;
 					break;
 			}
 		}

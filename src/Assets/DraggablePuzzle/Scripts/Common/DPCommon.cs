@@ -25,7 +25,7 @@ public class DPCommon: MonoBehaviour
     // インスタンス取得
     public static DPCommon getInstance()
     {
-        if (null == _instance)
+        if (null == (object)_instance)
         {
             _instance = new DPCommon();
             // ゲーム初回起動判定用のステータス取得
@@ -404,7 +404,7 @@ public class DPCommon: MonoBehaviour
         if (newsRetryCount > 5)
         {
             Debug.Log("news retry:" + newsRetryCount);
-            SetNewsGetSetting(string.Empty);
+            SetNewsGetSetting(PlayerPrefs.GetString("key.news.info", string.Empty));
             return;
         }
 

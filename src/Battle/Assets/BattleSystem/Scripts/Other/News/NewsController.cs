@@ -237,9 +237,11 @@ public class NewsController : MonoBehaviour
         EventTrigger.Entry entry = new EventTrigger.Entry ();
         entry.eventID = EventTriggerType.PointerClick;
         entry.callback.AddListener ((eventData) => { CloseNewsDetailPopup((PointerEventData)eventData); });
+        okButton.GetComponent<EventTrigger> ().triggers.Clear ();
         okButton.GetComponent<EventTrigger> ().triggers.Add (entry);
 
         GameObject panel = newsDetailPopup.transform.Find ("Panel").gameObject;
+        panel.GetComponent<EventTrigger> ().triggers.Clear ();
         panel.GetComponent<EventTrigger> ().triggers.Add (entry);
 
 
