@@ -299,6 +299,11 @@ namespace UnityEngine
             invocations.Add(new Invocation { owner = owner, method = method, due = Time.time + delay });
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            invocations.RemoveAll(inv => ReferenceEquals(inv.owner, owner) && inv.method == method);
+        }
+
         static void RunInvocations()
         {
             foreach (Invocation inv in invocations.ToArray())

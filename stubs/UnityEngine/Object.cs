@@ -222,6 +222,8 @@ namespace UnityEngine
 
         /// <summary>Calls the method (any access) after the delay.</summary>
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
+        /// <summary>Drops this behaviour's pending Invoke calls of the method.</summary>
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
     }
 
     public sealed class Coroutine : YieldInstruction

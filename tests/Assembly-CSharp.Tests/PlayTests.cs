@@ -185,6 +185,18 @@ public class PlayTests
         Assert.Equal("31333", Game.Row(2));
         Assert.Equal("31333", Game.Row(3));
         Assert.Equal("31333", Game.Row(4));
+
+        // A tap on a cell sends the pointer there, easing in over a few frames, and the tools then mark under it.
+        host.Execute("click " + Tools + "maru_straight");
+        Transform pointer = Host.Resolve("playerPointTile").transform;
+        Vector2 start = pointer.position, cell = Host.Resolve("tile_4_0").transform.position;
+        Input.SimulatePointerDown(Host.ScreenPoint(Host.Resolve("tile_4_0")));
+        Input.SimulatePointerUp(Host.ScreenPoint(Host.Resolve("tile_4_0")));
+        host.Wait(0.05f);
+        Assert.True(Vector2.Distance(pointer.position, start) < Vector2.Distance(pointer.position, cell));
+        host.Wait(1f);
+        host.Execute("click " + Tools + "Button_maru");
+        Assert.Equal("33331", Game.Row(0));
     }
 
     [Fact]

@@ -529,7 +529,9 @@ public class multiTouch : MonoBehaviour
               resetTool2PushBtn();
 
               playerPointTile.unSetTarget();
+              if(Input.touchCount >= 1){
               GoTileTapToot2(miracleOffset(Input.GetTouch(0).position));
+              }
               }
 
               isDragging=false;

@@ -22,6 +22,7 @@ public class touch: MonoBehaviour
     {
         this.isFlick = true;
         touchStartPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z);
+        CancelInvoke("FlickOff");
         Invoke("FlickOff", 0.2f);
     }
 
@@ -86,6 +87,7 @@ public class touch: MonoBehaviour
     public void ClickOn()
     {
         this.isClick = true;
+        CancelInvoke("ClickOff");
         Invoke("ClickOff", 0.2f);
     }
     public bool IsClick()

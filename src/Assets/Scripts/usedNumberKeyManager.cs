@@ -63,8 +63,8 @@ public class usedNumberKeyManager : MonoBehaviour {
 		}
 
 		//----タイルの取得----
-		rowTileArr = new int[this.puzzleLoad.yLineMax];
-		for (int yLine = 0; yLine < this.puzzleLoad.yLineMax; yLine++) {
+		rowTileArr = new int[this.puzzleLoad.xLineMax];
+		for (int yLine = 0; yLine < this.puzzleLoad.xLineMax; yLine++) {
 			String obj = "tile_" + yLine + "_"  + yPos;
 			GameObject target = this.playMat.transform.Find (obj).gameObject;
 			if (target.transform.Find ("normal").gameObject.activeSelf) {
@@ -79,8 +79,8 @@ public class usedNumberKeyManager : MonoBehaviour {
 		int duplicateIndexCount = 0;
 		string str = String.Empty;
 
-		colTileArr = new int[this.puzzleLoad.xLineMax];
-		for (int xLine = 0; xLine < this.puzzleLoad.xLineMax; xLine++) {
+		colTileArr = new int[this.puzzleLoad.yLineMax];
+		for (int xLine = 0; xLine < this.puzzleLoad.yLineMax; xLine++) {
 			String obj = "tile_" + xPos + "_"  + xLine;
 			GameObject target = this.playMat.transform.Find (obj).gameObject;
 			if (target.transform.Find ("normal").gameObject.activeSelf) {
@@ -95,7 +95,7 @@ public class usedNumberKeyManager : MonoBehaviour {
 		//----Answerの取得----
 		//行
 		rowAnswerArr = new int[this.puzzleLoad.xLineMax];
-		for (int i = 0; i < this.puzzleLoad.yLineMax; i++) {
+		for (int i = 0; i < this.puzzleLoad.xLineMax; i++) {
 			rowAnswerArr [i] = Int32.Parse (this.puzzleLoad.LineAnswer [yPos][0].Substring(i,1));
 		}
 
@@ -1186,6 +1186,7 @@ public class usedNumberKeyManager : MonoBehaviour {
 									errorFlag = false;
 									qTile.transform.Find ("num_" + tmp + "_check").gameObject.SetActive (false);
 									qTile.transform.Find ("num_" + tmp).gameObject.SetActive (true);
+									qTile.transform.Find ("batsu").gameObject.SetActive (false);
 								}
 							}
 							if (tileI.transform.Find ("maru").gameObject.activeSelf) {

@@ -1347,6 +1347,7 @@ public class tileManager : MonoBehaviour {
 			// 現在地から新しい盤への数だけ削除して、新しい盤を挿入
 			int start = undoList.Count - undoPos;
 			undoList.RemoveRange(start,undoPos);
+			redoBtn.interactable = false;
 		}
 
 		// フラグの初期化
@@ -1407,7 +1408,7 @@ public class tileManager : MonoBehaviour {
 				GameObject tileObj = playMat.transform.Find(tileName).gameObject;
 
 				tileObj.transform.Find("frame_on").gameObject.SetActive(false);
-				tileObj.transform.Find("frame_off").gameObject.SetActive(false);
+				tileObj.transform.Find("frame_off").gameObject.SetActive(true);
 				tileObj.transform.Find("pointer").gameObject.SetActive(false);
 
 				if(workMat == "0") {
@@ -1475,7 +1476,7 @@ public class tileManager : MonoBehaviour {
 				GameObject tileObj = playMat.transform.Find(tileName).gameObject;
 
 				tileObj.transform.Find("frame_on").gameObject.SetActive(false);
-				tileObj.transform.Find("frame_off").gameObject.SetActive(false);
+				tileObj.transform.Find("frame_off").gameObject.SetActive(true);
 				tileObj.transform.Find("pointer").gameObject.SetActive(false);
 
 				if(seKey == string.Empty) {
@@ -1986,7 +1987,7 @@ public class tileManager : MonoBehaviour {
 				ryIndex *= -1;
 			}
 
-			countANumber.transform.position = new Vector3(pointerPos.x+rxtIndex,pointerPos.y+ryIndex,pointerPos.y);
+			countANumber.transform.position = new Vector3(pointerPos.x+rxtIndex,pointerPos.y+ryIndex,pointerPos.z);
 		}
 
 	}

@@ -21,6 +21,7 @@ public class PuzzleClock : MonoBehaviour
     {
         targetPuzzleId = puzzleId;
         targetPrefix = prefix;
+        limitTimerFlag = false;
         countTime = PlayerPrefs.GetFloat(this.CreateKey(puzzleId, prefix));
         this.ShowTimeString((int)countTime);
     }
@@ -55,6 +56,7 @@ public class PuzzleClock : MonoBehaviour
             throw new DPCLogicalException("Please Init method call in first.");
         }
         countTime = 0;
+        limitTimerFlag = false;
         this.ClearTimeString();
     }
 

@@ -188,13 +188,18 @@ public class kakudaiBtn : MonoBehaviour {
 
 
 			for (int i = 0;i < puzzleLoad.yLineMax;i++) {
-				Vector2 target_qTileYokoPos = qtile_yoko_posMarker [i].transform.position;
 				Vector2 target_qTileTatePos = qtile_tate_posMarker [i].transform.position;
 
 				for (int o = 0;o < 6;o++) {
 					target_qTileTatePos.y = qtile_tate_obj [i, o].transform.position.y;
 					qtile_tate_obj [i,o].transform.position =  new Vector2(target_qTileTatePos.x,target_qTileTatePos.y);
+				}
+			}
 
+			for (int i = 0;i < puzzleLoad.xLineMax;i++) {
+				Vector2 target_qTileYokoPos = qtile_yoko_posMarker [i].transform.position;
+
+				for (int o = 0;o < 6;o++) {
 					target_qTileYokoPos.x = qtile_yoko_obj [i, o].transform.position.x;
 					qtile_yoko_obj [i, o].transform.position = new Vector2 (target_qTileYokoPos.x, target_qTileYokoPos.y);
 				}
@@ -534,7 +539,8 @@ public class kakudaiBtn : MonoBehaviour {
 				string target_col = "qTile_top_"+y+ "_" + x;
 				GameObject target_col_obj = colKeyMat.transform.Find (target_col).gameObject;
 				qtile_tate_obj [y, x] = target_col_obj;
-
+			}
+			for (int y = 0; y < puzzleLoad.xLineMax; y++) {
 				string target_row = "qTile_left_"+ y + "_" + x;
 				GameObject target_row_obj = rowKeyMat.transform.Find (target_row).gameObject;
 				qtile_yoko_obj [y, x] = target_row_obj;

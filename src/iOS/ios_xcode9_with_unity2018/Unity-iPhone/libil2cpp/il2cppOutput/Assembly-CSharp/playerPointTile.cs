@@ -68,7 +68,7 @@ public class playerPointTile : MonoBehaviour {
     {
         if (followTarget != null)
         {
-            playerPointTileObj.transform.position = Vector2.SmoothDamp(playerPointTileObj.transform.position, followTarget.transform.position, ref velocity, smoothTime, maxSpeed, -1f);
+            playerPointTileObj.transform.position = Vector2.SmoothDamp(playerPointTileObj.transform.position, followTarget.transform.position, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
         }
     }
 
