@@ -190,8 +190,7 @@ public class PlayTests
         host.Execute("click " + Tools + "maru_straight");
         Transform pointer = Host.Resolve("playerPointTile").transform;
         Vector2 start = pointer.position, cell = Host.Resolve("tile_4_0").transform.position;
-        Input.SimulatePointerDown(Host.ScreenPoint(Host.Resolve("tile_4_0")));
-        Input.SimulatePointerUp(Host.ScreenPoint(Host.Resolve("tile_4_0")));
+        host.Tap("tile_4_0");
         host.Wait(0.05f);
         Assert.True(Vector2.Distance(pointer.position, start) < Vector2.Distance(pointer.position, cell));
         host.Wait(1f);
