@@ -52,10 +52,13 @@ public class HomeTests
         Assert.False(player.slot2.slotLockFlag);
         Assert.False(player.slot3.slotLockFlag);
         Assert.False(player.bossSlot.slotLockFlag);
-        // One popup tells of the first unlock; closing it ends the chain.
-        Assert.Contains(MultiTextManager.GetText("hmkey32"), TextAt("Ui.CommnYes(Clone)/waku/maintext"));
-        host.Execute("click Ui.CommnYes(Clone)/waku/Button.Yes");
-        host.Execute("wait 3");
+        // A popup for each unlock in turn (second slot, third slot, boss); closing the last ends the chain.
+        foreach (string key in new[] { "hmkey32", "hmkey34", "hmkey36" })
+        {
+            Assert.Contains(MultiTextManager.GetText(key), TextAt("Ui.CommnYes(Clone)/waku/maintext"));
+            host.Execute("click Ui.CommnYes(Clone)/waku/Button.Yes");
+            host.Execute("wait 3");
+        }
         Assert.False(Host.Resolve("Ui.CommnYes(Clone)").activeSelf);
     }
 
@@ -92,6 +95,20 @@ public class HomeTests
         Assert.Equal("tho_10_01", DataManager.getPlayerData(true).slot1.puzzleId);
         host.Execute("wait 3");
         Assert.Equal("PlayGame", Engine.ActiveScene);
+    }
+
+    [Fact]
+    public void AFailedDrawLeavesTheOtherSlotsTappable()
+    {
+        // Every boss cleared while the boss slot is still open: the boss draw finds nothing and fails.
+        string[] cleared = MasterLoader.getInstance().getMasterDataList(2).Select(m => m.puzzleId).Append("twi_05_01").ToArray();
+        Host host = Game.AtHome(Unlocked, cleared);
+        host.Execute("click button.Puzzleplay");
+        host.Execute("click " + Slots + "Button.puzzle4");
+        Assert.Contains("Index was out of range", Game.Log);
+        Assert.False(DataManager.getPlayerData(true).bossSlot.setFlag);
+        host.Execute("click " + Slots + "Button.puzzle1");
+        Assert.True(DataManager.getPlayerData(true).slot1.setFlag);
     }
 
     [Fact]
@@ -205,6 +222,22 @@ public class HomeTests
             host.Execute("wait 2");
             Assert.True(Host.Resolve("Root/UI.CommonInfo").activeSelf);
             Assert.Equal(DPCommon.GetNewsInfo().list.Single(n => n.id == "3").title, TextAt("Root/UI.CommonInfo/waku/tittle"));
+        }
+    }
+
+    [Fact]
+    public void NewsClosedWithTheBackKeyLetsTheUnlockPopupFollow()
+    {
+        string json = "{\"latest_app_ver_android\": \"1.0.0\", \"list\": [{\"id\": \"1\", \"title\": \"Hello\", \"message\": \"Hi\", \"is_important\": \"1\", \"is_redisplay\": \"0\", \"open_date\": \"2018-07-19 12:00:00\"}]}";
+        using (Game.ServeNews(json, out string url))
+        {
+            Host host = Game.AtHomeWithNews(null, url, "twi_05_01");
+            host.Execute("wait 2");
+            Assert.Equal("Hello", TextAt("Root/UI.CommonInfo/waku/tittle"));
+            host.Execute("key Escape");
+            Assert.False(Host.Resolve("Root/UI.CommonInfo").activeSelf);
+            host.Execute("wait 3");
+            Assert.Contains(MultiTextManager.GetText("hmkey32"), TextAt("Ui.CommnYes(Clone)/waku/maintext"));
         }
     }
 

@@ -61,6 +61,7 @@ public  class HomeController : MonoBehaviour {
     private bool     execUnlockAnimFlag02 = false;
     private bool     execUnlockAnimFlagBoss = false;
     private bool     forbiddenMultiTapSlotFlag = false;
+    private EventTrigger.Entry newsCloseEntry = null;   // ニュース詳細の閉じるトリガー
 
     // ------------------------------------------------        
     // デバッグ用
@@ -839,9 +840,6 @@ public  class HomeController : MonoBehaviour {
      * アンロックポップアップを閉じる
      */
     public void CloseUnlockPopup() {
-        this.execUnlockAnimFlag01   = false;
-        this.execUnlockAnimFlag02   = false;
-        this.execUnlockAnimFlagBoss = false;
         this.chainFlag02            = false;
 
         if(this.asyncLoad.activeInHierarchy) {
@@ -1004,11 +1002,13 @@ public  class HomeController : MonoBehaviour {
         // スロットストップ時の条件分岐
         if (!player.allCompleteFlag && slotData.stopFlag) {
             UnityEngine.Debug.Log(string.Format("slot no [{0}] is stop state.", slotType));
+            this.forbiddenMultiTapSlotFlag = false;
             return;
         }
         // スロットがロックされている場合は処理しない
         if (slotData.slotLockFlag) {
             UnityEngine.Debug.Log(string.Format("Slot no [{0}] is lock state.", slotType));
+            this.forbiddenMultiTapSlotFlag = false;
             return;
         }
 
@@ -1044,6 +1044,7 @@ public  class HomeController : MonoBehaviour {
             } catch (Exception e) {
                 Debug.LogError(e.Message);
                 Debug.LogError(e.StackTrace);
+                this.forbiddenMultiTapSlotFlag = false;
                 return;
             }
 
@@ -2428,6 +2429,8 @@ public  class HomeController : MonoBehaviour {
 
         // Updateでお知らせ表示確認をしないようにする
         this.isWaitOpenPopup = false;
+        // 連鎖制御フラグ初期化（バックキーで閉じた場合も）
+        this.chainFlag01 = false;
 
         UnityEngine.Debug.Log("DisplayPopupChainAction end");
     }
@@ -2453,10 +2456,13 @@ public  class HomeController : MonoBehaviour {
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.PointerClick;
         entry.callback.AddListener( (eventData) => { this.CloseNewsDetailPopup((PointerEventData)eventData); } );
+        batsu.GetComponent<EventTrigger>().triggers.Remove(this.newsCloseEntry);    // 前のニュースで設定した分を外す
         batsu.GetComponent<EventTrigger>().triggers.Add(entry);
 
         // 外側をタップした場合もクローズ
+        newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Remove(this.newsCloseEntry);
         newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Add(entry);
+        this.newsCloseEntry = entry;
 
         // ------------------------------------------------
         // 状態管理用のローカル変数への格納とプレイヤー情報の更新
