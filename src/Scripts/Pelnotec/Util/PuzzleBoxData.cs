@@ -157,7 +157,7 @@ public class PuzzleBoxData
         {
             return NormalClearType.LESS_THAN_50_15X15;
         }
-        if (CheckRateConditionFor(10, 0f, player, clearData) == -1)
+        if (CheckRateConditionFor(10, 1f, player, clearData) == -1)
         {
             return NormalClearType.LESS_THAN_100_10X10;
         }
@@ -265,7 +265,7 @@ public class PuzzleBoxData
 
         int allNum = allCount15X15_1 + allCount15X15_2 + allCount15X15_3 + allCountMidBoss;
         
-        if (clearAndSelectedNum == allNum)
+        if (clearAndSelectedNum >= allNum)
         {
             return true;
         }
@@ -428,7 +428,7 @@ public class PuzzleBoxData
         clearAndSelectedNum += CountBossClearAndSelectedPuzzle(3, clearData);
         clearAndSelectedNum += CountBossClearAndSelectedPuzzle(4, clearData);
 
-        int allNum = allCount15X15_1 + allCount15X15_2 + allCount15X15_3 + allCount15X15_4;
+        int allNum = allCountBoss_1 + allCountBoss_2 + allCountBoss_3 + allCountBoss_4;
         float nowRate = ((float)clearAndSelectedNum) / allNum;
 
         if (nowRate < compRate)
@@ -445,19 +445,19 @@ public class PuzzleBoxData
         int allNum = 0;
         if (puzzleLevel == 1)
         {
-            allNum = allCount15X15_1;
+            allNum = allCountBoss_1;
         }
         else if (puzzleLevel == 2)
         {
-            allNum = allCount15X15_2;
+            allNum = allCountBoss_2;
         }
         else if (puzzleLevel == 3)
         {
-            allNum = allCount15X15_3;
+            allNum = allCountBoss_3;
         }
         else if (puzzleLevel == 4)
         {
-            allNum = allCount15X15_4;
+            allNum = allCountBoss_4;
         }
         
         float nowRate = ((float) clearAndSelectedNum) / allNum;
@@ -474,10 +474,10 @@ public class PuzzleBoxData
         int clearAndSelectedNum = CountBossClearAndSelectedPuzzle(1, clearData);
         clearAndSelectedNum += CountBossClearAndSelectedPuzzle(2, clearData);
         clearAndSelectedNum += CountBossClearAndSelectedPuzzle(3, clearData);
-        int allNum = allCount15X15_1 + allCount15X15_2 + allCount15X15_3;
+        int allNum = allCountBoss_1 + allCountBoss_2 + allCountBoss_3;
            
-        var rate = clearAndSelectedNum / allNum;
-        if (rate >= 0)
+        var rate = ((float) clearAndSelectedNum) / allNum;
+        if (rate >= 1)
         {
             return true;
         }
