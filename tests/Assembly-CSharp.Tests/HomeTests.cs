@@ -52,13 +52,10 @@ public class HomeTests
         Assert.False(player.slot2.slotLockFlag);
         Assert.False(player.slot3.slotLockFlag);
         Assert.False(player.bossSlot.slotLockFlag);
-        // A popup for each unlock in turn (second slot, third slot, boss); closing the last ends the chain.
-        foreach (string key in new[] { "hmkey32", "hmkey34", "hmkey36" })
-        {
-            Assert.Contains(MultiTextManager.GetText(key), TextAt("Ui.CommnYes(Clone)/waku/maintext"));
-            host.Execute("click Ui.CommnYes(Clone)/waku/Button.Yes");
-            host.Execute("wait 3");
-        }
+        // One popup tells of the first unlock; closing it ends the chain.
+        Assert.Contains(MultiTextManager.GetText("hmkey32"), TextAt("Ui.CommnYes(Clone)/waku/maintext"));
+        host.Execute("click Ui.CommnYes(Clone)/waku/Button.Yes");
+        host.Execute("wait 3");
         Assert.False(Host.Resolve("Ui.CommnYes(Clone)").activeSelf);
     }
 

@@ -61,7 +61,6 @@ public  class HomeController : MonoBehaviour {
     private bool     execUnlockAnimFlag02 = false;
     private bool     execUnlockAnimFlagBoss = false;
     private bool     forbiddenMultiTapSlotFlag = false;
-    private EventTrigger.Entry newsCloseEntry = null;   // ニュース詳細の閉じるトリガー
 
     // ------------------------------------------------        
     // デバッグ用
@@ -840,6 +839,9 @@ public  class HomeController : MonoBehaviour {
      * アンロックポップアップを閉じる
      */
     public void CloseUnlockPopup() {
+        this.execUnlockAnimFlag01   = false;
+        this.execUnlockAnimFlag02   = false;
+        this.execUnlockAnimFlagBoss = false;
         this.chainFlag02            = false;
 
         if(this.asyncLoad.activeInHierarchy) {
@@ -2456,13 +2458,12 @@ public  class HomeController : MonoBehaviour {
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.PointerClick;
         entry.callback.AddListener( (eventData) => { this.CloseNewsDetailPopup((PointerEventData)eventData); } );
-        batsu.GetComponent<EventTrigger>().triggers.Remove(this.newsCloseEntry);    // 前のニュースで設定した分を外す
+        batsu.GetComponent<EventTrigger>().triggers.Clear();
         batsu.GetComponent<EventTrigger>().triggers.Add(entry);
 
         // 外側をタップした場合もクローズ
-        newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Remove(this.newsCloseEntry);
+        newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Clear();
         newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Add(entry);
-        this.newsCloseEntry = entry;
 
         // ------------------------------------------------
         // 状態管理用のローカル変数への格納とプレイヤー情報の更新
