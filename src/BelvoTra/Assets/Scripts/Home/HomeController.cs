@@ -1004,11 +1004,13 @@ public  class HomeController : MonoBehaviour {
         // スロットストップ時の条件分岐
         if (!player.allCompleteFlag && slotData.stopFlag) {
             UnityEngine.Debug.Log(string.Format("slot no [{0}] is stop state.", slotType));
+            this.forbiddenMultiTapSlotFlag = false;
             return;
         }
         // スロットがロックされている場合は処理しない
         if (slotData.slotLockFlag) {
             UnityEngine.Debug.Log(string.Format("Slot no [{0}] is lock state.", slotType));
+            this.forbiddenMultiTapSlotFlag = false;
             return;
         }
 
@@ -1044,6 +1046,7 @@ public  class HomeController : MonoBehaviour {
             } catch (Exception e) {
                 Debug.LogError(e.Message);
                 Debug.LogError(e.StackTrace);
+                this.forbiddenMultiTapSlotFlag = false;
                 return;
             }
 
@@ -2428,6 +2431,8 @@ public  class HomeController : MonoBehaviour {
 
         // Updateでお知らせ表示確認をしないようにする
         this.isWaitOpenPopup = false;
+        // 連鎖制御フラグ初期化（バックキーで閉じた場合も）
+        this.chainFlag01 = false;
 
         UnityEngine.Debug.Log("DisplayPopupChainAction end");
     }
@@ -2453,9 +2458,11 @@ public  class HomeController : MonoBehaviour {
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.PointerClick;
         entry.callback.AddListener( (eventData) => { this.CloseNewsDetailPopup((PointerEventData)eventData); } );
+        batsu.GetComponent<EventTrigger>().triggers.Clear();
         batsu.GetComponent<EventTrigger>().triggers.Add(entry);
 
         // 外側をタップした場合もクローズ
+        newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Clear();
         newsDetailPopup.transform.Find("Panel").gameObject.GetComponent<EventTrigger>().triggers.Add(entry);
 
         // ------------------------------------------------
