@@ -1,5 +1,5 @@
 // Stand-in for Unity: animations do not render here; Animator and PlayableDirector keep the state
-// they are given, and their clock rises by one per second after Play (ENGINE.md rule 6).
+// they are given, and their clock rises by one per second after Play.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo

@@ -1,4 +1,4 @@
-// Stand-in for Unity: not the engine, only the members the game calls (see ENGINE.md, rules 4, 7, 8).
+// Stand-in for Unity: not the engine, only the members the game calls.
 using System;
 using System.IO;
 using System.Net.NetworkInformation;

@@ -1,5 +1,5 @@
 // Stand-in for Unity: an orthographic camera over the phone-sized screen (100 pixels a world unit
-// at size 6.67); ScreenToWorldPoint and WorldToScreenPoint agree with each other (ENGINE.md rule 4).
+// at size 6.67); ScreenToWorldPoint and WorldToScreenPoint agree with each other.
 using System.Linq;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for Unity: data from files (ENGINE.md rule 3). PlayerPrefs persist to a JSON file under
+// Stand-in for Unity: data from files. PlayerPrefs persist to a JSON file under
 // Application.persistentDataPath; Resources read the project's Resources folders, copied beside the
 // build; JsonUtility serializes fields as Unity does, through Newtonsoft.Json.
 using System;

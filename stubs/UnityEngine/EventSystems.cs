@@ -1,4 +1,4 @@
-// Stand-in for Unity: pointer events as the host delivers a tap (ENGINE.md rule 6).
+// Stand-in for Unity: pointer events as the host delivers a tap.
 using System.Collections.Generic;
 using UnityEngine.Events;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity: not the engine, only the members the game calls (see ENGINE.md, rules 1-2).
+// Stand-in for Unity: not the engine, only the members the game calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,8 +123,8 @@ namespace UnityEngine
             return c;
         }
 
-        // Unity's scenes hold these components; here a lookup of an engine or SDK type creates it
-        // (ENGINE.md rule 2). The project's own classes are placed by the player's scene table.
+        // Unity's scenes hold these components; here a lookup of an engine or SDK type creates it.
+        // The project's own classes are placed by the player's scene table.
         internal static bool CreatedOnLookup(Type type)
         {
             return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface

@@ -1,5 +1,5 @@
 // Stand-in for Unity: nothing is drawn here. Sprites are one world unit square, so a renderer's
-// bounds are its lossy scale; 2D colliders are hit-tested by point (ENGINE.md rule 5).
+// bounds are its lossy scale; 2D colliders are hit-tested by point.
 using System.Linq;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for Unity: not the engine, only the members the game calls (see ENGINE.md, rules 1-2).
+// Stand-in for Unity: not the engine, only the members the game calls.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -46,7 +46,7 @@ namespace UnityEngine
         }
 
         // Finds a child by name or a/b/c path, looking at inactive children too. A missing object
-        // is created along the path, as the scene would hold it (ENGINE.md rule 2).
+        // is created along the path, as the scene would hold it.
         public Transform Find(string path)
         {
             Transform t = this;

@@ -1,5 +1,5 @@
 // Stand-in for Unity UI: the controls keep their state; a tap reaches them through the pointer
-// interfaces, and setting a value fires onValueChanged when it changes (ENGINE.md rule 6).
+// interfaces, and setting a value fires onValueChanged when it changes.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
