@@ -1,6 +1,6 @@
 // The scene table: for each scene the game changes to, the root objects with the project
 // components the scene holds, and their Inspector fields. Everything else comes from the engine
-// stand-in's lookups (ENGINE.md rule 2).
+// stand-in's lookups.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -331,7 +331,7 @@ namespace Player
             OnClick(At(guide.transform, "button.skip", 2f, 0f), tutorial.pushTutorialWinSkip);
             Hidden(tutorialUi, "window", "guide");
 
-            // Group E: the pause menu (a popup at the centre, the absorber under it), the hint button, and the debug tools
+            // The pause menu (a popup at the centre, the absorber under it), the hint button, and the debug tools
             // (the debug button, hidden by playGame, opens its menu; the menu sits above the header, off the board).
             Transform pauseMenu = pause.pauseObj.transform;
             OnClick(pause.pauseBtnObj, pause.changePauseWindow);
