@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group H: the collection of cleared puzzles, opened from Home's clear rate.
+// The collection of cleared puzzles, opened from Home's clear rate.
 public class CollectionTests
 {
     const string Window = "Collection/Collection.Window/";

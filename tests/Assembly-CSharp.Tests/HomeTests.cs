@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group C: Home and the settings overlay.
+// Home and the settings overlay.
 public class HomeTests
 {
     const string Slots = "Root/AsyncLoad/Puzzle.Select.Contents/";

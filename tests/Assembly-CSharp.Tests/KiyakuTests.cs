@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group B: the region confirm (Confirm) and the terms agreement (Kiyaku).
+// The region confirm (Confirm) and the terms agreement (Kiyaku).
 public class KiyakuTests
 {
     /// <summary>A new player at the terms screen, through the title and the region confirm.</summary>

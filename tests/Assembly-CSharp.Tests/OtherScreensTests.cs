@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group I: News, Help, How to play, License and Other.
+// News, Help, How to play, License and Other.
 public class OtherScreensTests
 {
     static string TextAt(string path) { return Host.Resolve(path).GetComponent<Text>().text; }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group E: the pause menu, the back key in play, hints and the debug tools (the PlayGame scene).
+// The pause menu, the back key in play, hints and the debug tools (the PlayGame scene).
 public class PauseTests
 {
     const string YesNo = "Ui.CommnYesNo(Clone)/waku/", Pause = "UI/UI.Pause/", Hint = "UI/UI.PuzzleHeader/button.hint", Clock = "UI/UI.PuzzleHeader/UI.Count/text.Time", DebugMenu = "UI/UI.Debug/Canvas/";

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Group D: playing a puzzle (the PlayGame scene).
+// Playing a puzzle (the PlayGame scene).
 public class PlayTests
 {
     const string Footer = "UI/UI.PuzzleFooter/";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group G: the result of a solved puzzle.
+// The result of a solved puzzle.
 public class ResultTests
 {
     const string Ans = "UI/UI.Result/result/ans/";

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group A: boot (Prepare), title (GarvetraLogo), the saved data and DPCommon's popups.
+// Boot (Prepare), title (GarvetraLogo), the saved data and DPCommon's popups.
 public class StartTests
 {
     static string ExpectedLanguage()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Group F: the tutorial, a new player's first puzzle (twi_05_01: 00101 / 01111 / 01110 / 11011 / 00100).
+// The tutorial, a new player's first puzzle (twi_05_01: 00101 / 01111 / 01110 / 11011 / 00100).
 public class TutorialTests
 {
     const string Window = "UI/UI.Tutorial/window", Guide = "UI/UI.Tutorial/guide", Popup = "Ui.CommnYes(Clone)/waku/";
