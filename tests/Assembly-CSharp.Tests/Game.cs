@@ -41,7 +41,6 @@ static class Game
         return value is IList list && value.GetType().IsGenericType ? Activator.CreateInstance(value.GetType(), list) : value;
     }
 
-    /// <summary>A new install: no saved data, every static of the game and the engine as at process start.</summary>
     /// <summary>Starts the game; online, its web requests go to newsServer (default: a closed local port).</summary>
     public static Host Start(string dataPath = null, bool online = false, Action beforeBoot = null, string newsServer = null)
     {
@@ -52,6 +51,7 @@ static class Game
         return Host.Start();
     }
 
+    /// <summary>A new install: no saved data, every static of the game and the engine as at process start.</summary>
     public static void Reset(string dataPath = null)
     {
         Engine.Reset();
