@@ -59,7 +59,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Real reachability unless the host sets it (Engine tests set it to NotReachable).</summary>
+        /// <summary>Real reachability unless the host sets it (the tests set it).</summary>
         public static NetworkReachability? reachabilityOverride;
         public static NetworkReachability internetReachability
         {
