@@ -202,7 +202,7 @@ public class tileManager : MonoBehaviour {
 		// 範囲外にドラッグしたときの補正
 		if(tutorialManager.getTutorialFlag() == false) {
 			rayCast.setWorkingFlag(true);
-			backKeyManager.setBackKeyStatus(1);
+			backKeyManager.setBackKeyStatus(BackKeyStatus.PlayGameCommon);
 		} else {
 		}
 
