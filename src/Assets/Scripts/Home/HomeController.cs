@@ -2259,8 +2259,8 @@ public  class HomeController : MonoBehaviour {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("puzzleId",    "twi_05_01");
         dic.Add("clearTime",   "00:00:10");
-        dic.Add("playingFlag", "0");
-        dic.Add("newIconFlag", "1");
+        dic.Add("playingFlag", PuzzleClearData.PLAYING_FLAG_OFF);
+        dic.Add("newIconFlag", PuzzleClearData.NEW_ICON_FLAG_ON);
         clear.AddClearData("twi_05_01", dic);
 
         DataManager.SaveData<PuzzleClearData>(clear);
