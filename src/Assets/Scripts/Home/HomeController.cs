@@ -1387,8 +1387,8 @@ public  class HomeController : MonoBehaviour {
         if (clearCount > allCount && this.player.allCompleteFlag) {
             // 全部リスト表記時はボス分を除外
             int plus = clearCount - allCount;
-            double rate70 = (double)plus / (double)allCount * 100;
-            return 100 + MathUtil.ToRoundDown(rate70, 1);
+            double plusRate = (double)plus / (double)allCount * 100;
+            return 100 + MathUtil.ToRoundDown(plusRate, 1);
         } else {
             double rate = (double)clearCount / (double)allCount * 100;
 
