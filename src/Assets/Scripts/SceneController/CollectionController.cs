@@ -1472,7 +1472,7 @@ public class CollectionController : MonoBehaviour, IRecyclableItemsScrollContent
 			// クリアデータに再生中を付与
 			var opt = new Dictionary<string, string>();
 			//１なら再生中、0なら再生中でない
-			opt.Add("playingFlag", "1");
+			opt.Add("playingFlag", PuzzleClearData.PLAYING_FLAG_ON);
 			this.clear.AddClearData(data.puzzleId, opt);
 			DataManager.SaveData<PuzzleClearData>(this.clear);
 
