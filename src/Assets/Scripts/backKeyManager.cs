@@ -44,7 +44,7 @@ public class backKeyManager : MonoBehaviour {
                     break;
                 case 4:
                     dpcommon.CloseCurrentPopupYesNo();
-                    setBackKeyStatus(2);
+                    setBackKeyStatus(BackKeyStatus.Pause);
                     break;
                 case 5:
                     configManager.closeConfig();
@@ -65,7 +65,7 @@ public class backKeyManager : MonoBehaviour {
                     break;
                 case 11:
                     dpcommon.CloseCurrentPopupYes();
-                    setBackKeyStatus(1);
+                    setBackKeyStatus(BackKeyStatus.PlayGameCommon);
                     break;
                 case 12:
                     dpcommon.CloseCurrentPopupYes();

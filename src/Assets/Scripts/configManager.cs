@@ -254,7 +254,7 @@ public class configManager : MonoBehaviour {
             }
 
             this.tileManager.autoBatsuFlag = this.autoBatsu_f;
-            this.backKeyManager.setBackKeyStatus(2);
+            this.backKeyManager.setBackKeyStatus(BackKeyStatus.Pause);
 
             if (timer_f) {
 				this.gameTimerObj.transform.SetAsLastSibling ();
