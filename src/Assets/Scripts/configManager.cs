@@ -359,7 +359,7 @@ public class configManager : MonoBehaviour {
         } else {
 
             bgm_f = true;
-            float vol = (float)Mathf.Round(((float)this.bgm_volume * 100)) / 100;
+            float vol = Mathf.Round(((float)this.bgm_volume * 100)) / 100;
             vol = vol / 100;
             soundManager.instance.SetMasterBgmVolume(vol);
             soundManager.instance.Play("SE_SELECT");
@@ -380,7 +380,7 @@ public class configManager : MonoBehaviour {
         } else {
 
             se_f = true;
-            float vol = (float)Mathf.Round(((float)this.se_volume * 100)) / 100;
+            float vol = Mathf.Round(((float)this.se_volume * 100)) / 100;
             vol = vol / 100;
             soundManager.instance.SetMasterSeVolume(vol);
             soundManager.instance.Play("SE_SELECT");
@@ -474,7 +474,7 @@ public class configManager : MonoBehaviour {
             if (value != 0) {
                 bgm_f = true;
                 bgm_volume = (int)value;
-                float vol = (float)Mathf.Round(value * 100) / 100;
+                float vol = Mathf.Round(value * 100) / 100;
                 vol = vol / 100;
                 soundManager.instance.SetMasterBgmVolume(vol);
                 saveConfigValue();
@@ -502,7 +502,7 @@ public class configManager : MonoBehaviour {
             if (value != 0) {
                 se_f = true;
                 se_volume = (int)value;
-                float vol = (float)Mathf.Round(value * 100) / 100;
+                float vol = Mathf.Round(value * 100) / 100;
                 vol = vol / 100;
                 soundManager.instance.SetMasterSeVolume(vol);
                 saveConfigValue();
