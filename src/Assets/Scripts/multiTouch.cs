@@ -339,11 +339,11 @@ public class multiTouch : MonoBehaviour
 
                 if(touchStatus==TOUCHSTATUS.WAITING_JUDGE){
 
-                    float tempTouchStatus=inputTime_asobi_maxA;
+                    float tempInputTime_asobi_maxA=inputTime_asobi_maxA;
 
                     inputTime_asobi += Time.deltaTime;
 
-                        if (inputTime_asobi >= tempTouchStatus) {
+                        if (inputTime_asobi >= tempInputTime_asobi_maxA) {
 
                     touchStatus=TOUCHSTATUS.RUN_DRAG_SINGLE;
 
