@@ -36,17 +36,17 @@ public class soundManager : MonoBehaviour
         DontDestroyOnLoad(this.gameObject);
 
         // 保存されている設定を反映する
-        if (PlayerPrefs.GetInt("SAVE_CONFIG_BGM_ON", 1) == 1)
+        if (PlayerPrefs.GetInt(playGameCommon.SAVE_CONFIG_BGM_ON, playGameCommon.DEFAULT_BGM_ON) == 1)
         {
-            SetMasterBgmVolume(PlayerPrefs.GetInt("SAVE_CONFIG_BGM_VOL", 80) / 100f);
+            SetMasterBgmVolume(PlayerPrefs.GetInt(playGameCommon.SAVE_CONFIG_BGM_VOL, playGameCommon.DEFAULT_BGM_VOL) / 100f);
         }
         else
         {
             SetMasterBgmMute();
         }
-        if (PlayerPrefs.GetInt("SAVE_CONFIG_SE_ON", 1) == 1)
+        if (PlayerPrefs.GetInt(playGameCommon.SAVE_CONFIG_SE_ON, playGameCommon.DEFAULT_SE_ON) == 1)
         {
-            SetMasterSeVolume(PlayerPrefs.GetInt("SAVE_CONFIG_SE_VOL", 80) / 100f);
+            SetMasterSeVolume(PlayerPrefs.GetInt(playGameCommon.SAVE_CONFIG_SE_VOL, playGameCommon.DEFAULT_SE_VOL) / 100f);
         }
         else
         {
