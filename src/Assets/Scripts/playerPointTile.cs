@@ -228,36 +228,36 @@ public class playerPointTile : MonoBehaviour {
 
     public void startKeyPressUp()
     {
-        setBtnKeepDir(8);
+        setBtnKeepDir(Direction.Up);
     }
 
     public void startKeyPressDown()
     {
-        setBtnKeepDir(2);
+        setBtnKeepDir(Direction.Down);
 
     }
 
     public void startKeyPressLeft()
     {
-        setBtnKeepDir(4);
+        setBtnKeepDir(Direction.Left);
     }
 
     public void startKeyPressRight()
     {
-        setBtnKeepDir(6);
+        setBtnKeepDir(Direction.Right);
     }
 
 
 
     public void startKeyKeepUp()
     {
-        setBtnKeepDir(8);
+        setBtnKeepDir(Direction.Up);
         multiTouch.setKcommandInput(Direction.Up);
     }
 
     public void startKeyKeepDown()
     {
-        setBtnKeepDir(2);
+        setBtnKeepDir(Direction.Down);
         multiTouch.setKcommandInput(Direction.Down);
 
 
@@ -265,7 +265,7 @@ public class playerPointTile : MonoBehaviour {
 
     public void startKeyKeepLeft()
     {
-        setBtnKeepDir(4);
+        setBtnKeepDir(Direction.Left);
         multiTouch.setKcommandInput(Direction.Left);
 
 
@@ -273,7 +273,7 @@ public class playerPointTile : MonoBehaviour {
 
     public void startKeyKeepRight()
     {
-        setBtnKeepDir(6);
+        setBtnKeepDir(Direction.Right);
         multiTouch.setKcommandInput(Direction.Right);
 
 
