@@ -522,8 +522,8 @@ public class configManager : MonoBehaviour {
 
         bgm_f = true;
         se_f = true;
-        bgm_volume = 80;
-        se_volume = 80;
+        bgm_volume = playGameCommon.DEFAULT_BGM_VOL;
+        se_volume = playGameCommon.DEFAULT_SE_VOL;
 
         fingerControl = true;
         standardLayout = true;
@@ -547,11 +547,11 @@ public class configManager : MonoBehaviour {
     private void loadConfigValue() {
 
         // BGM,SEオンオフ
-        bgm_f = (PlayerPrefs.GetInt("SAVE_CONFIG_BGM_ON", 1) == 1) ? true : false;
-        se_f = (PlayerPrefs.GetInt("SAVE_CONFIG_SE_ON", 1) == 1) ? true : false;
+        bgm_f = (PlayerPrefs.GetInt("SAVE_CONFIG_BGM_ON", playGameCommon.DEFAULT_BGM_ON) == 1) ? true : false;
+        se_f = (PlayerPrefs.GetInt("SAVE_CONFIG_SE_ON", playGameCommon.DEFAULT_SE_ON) == 1) ? true : false;
 
-        bgm_volume = PlayerPrefs.GetInt("SAVE_CONFIG_BGM_VOL", 80);
-        se_volume = PlayerPrefs.GetInt("SAVE_CONFIG_SE_VOL", 80);
+        bgm_volume = PlayerPrefs.GetInt("SAVE_CONFIG_BGM_VOL", playGameCommon.DEFAULT_BGM_VOL);
+        se_volume = PlayerPrefs.GetInt("SAVE_CONFIG_SE_VOL", playGameCommon.DEFAULT_SE_VOL);
 
         fingerControl = (PlayerPrefs.GetInt("SAVE_CONFIG_FINGERCONTROL", 1) == 1) ? true : false;
         standardLayout = (PlayerPrefs.GetInt("SAVE_CONFIG_STANDARDLAYOUT", 1) == 1) ? true : false;
