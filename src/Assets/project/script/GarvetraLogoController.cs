@@ -86,7 +86,7 @@ public class GarvetraLogoController : MonoBehaviour {
         if (this.player.agreeFlag && this.player.privacyAgreeFlag) {
             SingletonMonoBehaviour<SceneNavigator>.Instance.Change("Home", 1.0f);
         } else {
-            if ((1 == this.player.countryRegion) || (99 == this.player.countryRegion)) {
+            if ((ConfirmController.REGION_JAPAN == this.player.countryRegion) || (ConfirmController.REGION_OTHER == this.player.countryRegion)) {
 
                 SingletonMonoBehaviour<SceneNavigator>.Instance.Change("Kiyaku", 1.0f);
             } else {
