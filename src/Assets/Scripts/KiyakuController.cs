@@ -158,7 +158,7 @@ public class KiyakuController : MonoBehaviour
     {
         // TapToStartから遷移
         GameObject tap = null;
-        if (player.countryRegion == 1)
+        if (player.countryRegion == ConfirmController.REGION_JAPAN)
         {
             tap = transform.Find("UI.FirstOpen").Find("jpn").gameObject;
             transform.Find("UI.FirstOpen").Find("english").gameObject.SetActive(false);
@@ -192,7 +192,7 @@ public class KiyakuController : MonoBehaviour
         Button term = agreePopup.transform.Find("button_term").gameObject.GetComponent<Button>();
         term.onClick.AddListener(OpenKiyakuPopup);
         Button adidTerm = agreePopup.transform.Find("button_Android").gameObject.GetComponent<Button>();
-        if (player.countryRegion == 99)
+        if (player.countryRegion == ConfirmController.REGION_OTHER)
         {
             adidTerm.gameObject.SetActive(true);
             adidTerm.onClick.AddListener(OpenAndroidAdidUsageTerm);
@@ -445,7 +445,7 @@ public class KiyakuController : MonoBehaviour
     {
         soundManager.instance.Play("SE_SELECT");
         string url;
-        if (player.countryRegion == 1)
+        if (player.countryRegion == ConfirmController.REGION_JAPAN)
         {
             url = "https://aww.mo.garvetra.net/aww/web/kiyaku_ja.html";
         }
@@ -559,7 +559,7 @@ public class KiyakuController : MonoBehaviour
     {
         soundManager.instance.Play("SE_SELECT");
         string url;
-        if (player.countryRegion == 1)
+        if (player.countryRegion == ConfirmController.REGION_JAPAN)
         {
             url = "https://www.garvetra.com/games/privacy/";
         }

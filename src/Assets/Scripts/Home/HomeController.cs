@@ -206,7 +206,7 @@ public  class HomeController : MonoBehaviour {
     private void InitUI() {
         
         // 国別表記切替
-        if ( player.countryRegion == 1 ) {
+        if ( player.countryRegion == ConfirmController.REGION_JAPAN ) {
             this.transform.Find("UI.Home").Find("image.Tittle").gameObject.SetActive(true);
             this.transform.Find("UI.Home").Find("image.Tittle_english").gameObject.SetActive(false);
         } else {

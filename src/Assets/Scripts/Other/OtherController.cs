@@ -234,7 +234,7 @@ public class OtherController : MonoBehaviour
 			soundManager.instance.Play("SE_TAP");
 			string url;
 
-			if(player.countryRegion == 1)
+			if(player.countryRegion == ConfirmController.REGION_JAPAN)
 			{
 				//日本プライバシーポリシー
 				url = "https://www.publisher.example/games/privacy/";
@@ -270,7 +270,7 @@ public class OtherController : MonoBehaviour
             soundManager.instance.Play("SE_TAP");
 			string url;
 
-			if (player.countryRegion == 1)
+			if (player.countryRegion == ConfirmController.REGION_JAPAN)
 			{
 				// 利用規約
 				url = "https://aww.publisher.example/aww/web/kiyaku_ja.html";

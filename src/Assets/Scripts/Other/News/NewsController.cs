@@ -164,7 +164,7 @@ public class NewsController : MonoBehaviour
             button.target = obj;
 
             DateTime openDate;
-            if(player.countryRegion==1)
+            if(player.countryRegion==ConfirmController.REGION_JAPAN)
                 openDate = DateUtil.TransUtcToJST(newsData.GetOpenDate());
             else
                 openDate = newsData.GetOpenDate();
